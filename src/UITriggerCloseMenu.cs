@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UITriggerCloseMenu : MonoBehaviour {
+    public Button btn;
+    public GameObject canvas;
+
+    float delayedTime = 0;
+
+    void Initialize(){
+        canvas.SetActive (true);
+  
+        btn.onClick.AddListener (() => {
+            if(delayedTime < Time.unscaledTime) {
+                if(GoToMenu.IsInMenuMode() && UIMenu.activeState > 0) {
+                    UIMenu.activeState = 0;
+                } else {
+                    ContinueFromMenu.Continue();
+                }
+            }
+        });
+    }
+
+    void OnEnable() {
+        delayedTime = Time.unscaledTime + 0.5f;
+    }
+
+    void Awake(){
+        canvas.SetActive (false);
+
+        if(Input.touchSupported) {
+            Initialize();
+        }
+    }
+}
