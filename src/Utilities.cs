@@ -27,7 +27,7 @@ public static class Utilities
 }
 
 	// direction of a and b must be same and normalized
-	public static bool DoObjectsTouchInDirection(Collider2D a, Collider2D b, Vector2 direction)
+	public static bool DoObjectsTouchInDirection(this Collider2D a, Collider2D b, Vector2 direction)
 	{
 		// Bounds are compared as boxes, so for rotated or non-box colliders this only
 		// approximates.

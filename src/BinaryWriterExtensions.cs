@@ -1,0 +1,53 @@
+using System.IO;
+using UnityEngine;
+
+public static class BinaryWriterExtensions
+{
+	public static void Write(this BinaryWriter writer, Vector2 value)
+	{
+		writer.Write(value.x);
+		writer.Write(value.y);
+	}
+
+	public static void Write(this BinaryWriter writer, Vector3 value)
+	{
+		writer.Write(value.x);
+		writer.Write(value.y);
+		writer.Write(value.z);
+	}
+
+	// Local position, rotation and scale, then whether the object is active.
+	public static void WriteTransform(this BinaryWriter writer, Transform transform)
+	{
+		Quaternion rotation = transform.localRotation;
+		writer.Write(transform.localPosition);
+		writer.Write(rotation.x);
+		writer.Write(rotation.y);
+		writer.Write(rotation.z);
+		writer.Write(rotation.w);
+		writer.Write(transform.localScale);
+		writer.Write(transform.gameObject.activeSelf);
+	}
+
+	// A reference is the path of its GameObject in the scene, empty for null.
+	public static void WriteReference(this BinaryWriter writer, Object obj)
+	{
+		if (obj == null)
+		{
+			writer.Write(string.Empty);
+			return;
+		}
+		GameObject gameObject = obj is Component ? ((Component)obj).gameObject : (GameObject)obj;
+		writer.Write(PathOf(gameObject.transform));
+	}
+
+	public static string PathOf(Transform transform)
+	{
+		string path = transform.name;
+		for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+		{
+			path = parent.name + "/" + path;
+		}
+		return path;
+	}
+}

@@ -1,0 +1,228 @@
+// Stand-in for the Unity engine: Animator (parameters and played state), legacy Animation, clips and state machine behaviours.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+
+	public class AnimationClip : Object
+	{
+		// Set by whoever builds the clip, since no asset is imported.
+		public float length { get; set; }
+		public bool isLooping { get; set; }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		readonly string m_Name;
+
+		internal AnimatorStateInfo(string name, float normalizedTime)
+		{
+			m_Name = name;
+			this.normalizedTime = normalizedTime;
+		}
+
+		public float normalizedTime { get; }
+		public bool IsName(string name) { return m_Name == name; }
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	// The controller asset: its clips give the states their lengths (a state is named like its clip),
+	// and its behaviours hear every state it enters and leaves.
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+		public List<StateMachineBehaviour> behaviours { get; } = new List<StateMachineBehaviour>();
+	}
+
+	// Holds parameters and the state given to Play (a MonoBehaviour here so that the frame loop ticks it). A state whose clip is not looping ends after the
+	// clip's length (scaled by speed); it then exits back to no state.
+	public class Animator : MonoBehaviour
+	{
+		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
+		readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
+		[System.NonSerialized]
+		string m_State = "";
+		[System.NonSerialized]
+		float m_StateTime;
+
+		public float speed { get; set; } = 1f;
+		public AnimatorUpdateMode updateMode { get; set; }
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		T Get<T>(string name)
+		{
+			object v;
+			return m_Params.TryGetValue(name, out v) ? (T)v : default(T);
+		}
+
+		public bool GetBool(string name) { return Get<bool>(name); }
+		public void SetBool(string name, bool value) { m_Params[name] = value; }
+		public float GetFloat(string name) { return Get<float>(name); }
+		public void SetFloat(string name, float value) { m_Params[name] = value; }
+		public int GetInteger(string name) { return Get<int>(name); }
+		public void SetInteger(string name, int value) { m_Params[name] = value; }
+		public void SetTrigger(string name) { m_Params[name] = true; }
+		public void ResetTrigger(string name) { m_Params[name] = false; }
+
+		public float GetLayerWeight(int layerIndex)
+		{
+			float w;
+			return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : layerIndex == 0 ? 1f : 0f;
+		}
+
+		public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
+
+		AnimationClip CurrentClip()
+		{
+			if (runtimeAnimatorController != null)
+			{
+				foreach (var clip in runtimeAnimatorController.animationClips)
+				{
+					if (clip != null && clip.name == m_State)
+						return clip;
+				}
+			}
+			return null;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			var clip = CurrentClip();
+			return new AnimatorStateInfo(m_State, clip != null && clip.length > 0f ? m_StateTime / clip.length : 0f);
+		}
+
+		void Notify(bool enter)
+		{
+			if (runtimeAnimatorController == null || m_State == "")
+				return;
+			var info = GetCurrentAnimatorStateInfo(0);
+			foreach (var b in runtimeAnimatorController.behaviours.ToArray())
+			{
+				if (enter)
+					b.OnStateEnter(this, info, 0);
+				else
+					b.OnStateExit(this, info, 0);
+			}
+		}
+
+		void ChangeState(string stateName)
+		{
+			Notify(false);
+			m_State = stateName;
+			m_StateTime = 0f;
+			Notify(true);
+		}
+
+		// Playing the state that is already current does not restart it.
+		public void Play(string stateName)
+		{
+			if (stateName != m_State)
+				ChangeState(stateName);
+		}
+
+		void Update()
+		{
+			var clip = CurrentClip();
+			if (clip == null)
+				return;
+			m_StateTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+			if (!clip.isLooping && m_StateTime >= clip.length)
+				ChangeState("");
+		}
+	}
+
+	public sealed class AnimationState
+	{
+		public string name { get; internal set; }
+		public AnimationClip clip { get; internal set; }
+		public float speed { get; set; } = 1f;
+		public float time { get; set; }
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public bool enabled { get; set; }
+	}
+
+	// Legacy animation: one state per clip name; a playing state's time runs by its speed (ticked like Animator).
+	public sealed class Animation : MonoBehaviour
+	{
+		readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state;
+				if (!m_States.TryGetValue(name, out state))
+				{
+					state = new AnimationState { name = name, clip = clip != null && clip.name == name ? clip : null };
+					m_States[name] = state;
+				}
+				return state;
+			}
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (var s in m_States.Values)
+				{
+					if (s.enabled)
+						return true;
+				}
+				return false;
+			}
+		}
+
+		public bool Play()
+		{
+			return clip != null && Play(clip.name);
+		}
+
+		public bool Play(string animation)
+		{
+			foreach (var s in m_States.Values)
+				s.enabled = false;
+			this[animation].enabled = true;
+			return true;
+		}
+
+		public void Stop()
+		{
+			foreach (var s in m_States.Values)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		void Start()
+		{
+			if (playAutomatically)
+				Play();
+		}
+
+		void Update()
+		{
+			foreach (var s in m_States.Values)
+			{
+				if (!s.enabled)
+					continue;
+				s.time += Time.deltaTime * s.speed;
+				if (s.clip != null && !s.clip.isLooping && s.time >= s.length)
+				{
+					s.enabled = false;
+					s.time = 0f;
+				}
+			}
+		}
+	}
+}
