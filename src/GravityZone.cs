@@ -176,6 +176,7 @@ public class GravityZone : GravityController, ITriggerable, IResettable
     {
         this.isActive = reader.ReadBoolean();
         this.isTriggered = reader.ReadBoolean();
+        SetVisuals(this.isActive);
 
         this.enteredObjects.Clear();
 

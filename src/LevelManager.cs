@@ -147,7 +147,7 @@ public class LevelManager : MonoBehaviour
 
 	/// <summary>
 	/// Runs once: the players stop, the next level is recorded as reached and last played, and it
-	/// loads after completeDelay. After the last level the game returns to the menu scene.
+	/// loads after completeDelay.
 	/// </summary>
 	public void OnLevelCompleted()
 	{
@@ -176,13 +176,10 @@ public class LevelManager : MonoBehaviour
 	private void LoadNextLevel()
 	{
 		int next = ProgressManager.GetNextLevel(SceneManager.GetActiveScene().buildIndex, false).id;
+		// An id of -1 means there is no next level, so nothing loads.
 		if (next != -1)
 		{
 			SceneLoader.Loader.Load(next, Lighting2D.ReInitialize);
-		}
-		else
-		{
-			SceneLoader.Loader.Load("L_Startup", null);
 		}
 	}
 

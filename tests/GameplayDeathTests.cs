@@ -1,0 +1,105 @@
+using UnityEngine;
+using Xunit;
+
+public class GameplayDeathTests : GameplayTest
+{
+	[Fact]
+	public void DeathFreezesCountsAndRestoresTheLevel()
+	{
+		MainPlayer player = OnFloor();
+		Block("Wall", 3.5f, 5, 1, 10);
+		Trigger("Acid", 2.75f, 1.5f, 0.5f, 1);
+		FaceBox box = Box(-5, 3);
+		Trigger("Acid", -5, 0.25f, 1, 0.5f);
+		ParticleSystem spiritLight = Spirit(1.5f, 1.5f).GetComponentInChildren<ParticleSystem>();
+		AutomatedPlatform platform = Platform(new Vector2(20, 10), new Vector2(25, 10), 2);
+		Frames(1);
+		Vector3 boxAt = box.transform.position;
+		float platformTime = platform.currentTime;
+		int deaths = InBetween.Achievements.A13_DeathCount.currentProgress;
+		Frames(20);
+		box.OnFinishKilled();
+		Assert.False(box.gameObject.activeSelf);
+		Input.SetAxis("GravityLeftRight", 1);
+		for (int i = 0; i < 60 && !player.IsDead(); i++)
+			Frames(1);
+		Assert.True(player.IsDead());
+		Assert.False(spiritLight.isPlaying);
+		Assert.True(level.freezeObjects);
+		Assert.False(player.Rigidbody().simulated);
+		Assert.Equal(deaths + 1, InBetween.Achievements.A13_DeathCount.currentProgress);
+		Assert.Equal("true", StorageInspector.repository.GetString("HasDied", ""));
+		int frames = 0;
+		for (; level.freezeObjects; frames++)
+			Frames(1);
+		Assert.InRange(frames, 99, 101);
+		Assert.False(player.IsDead());
+		Assert.True(player.Rigidbody().simulated);
+		Assert.Equal(Vector2.down, level.gravityVector);
+		Assert.Equal(new Vector3(0, 1.5f, 0), player.transform.position);
+		Assert.Equal(0, player.transform.eulerAngles.z, 1);
+		Assert.Equal(boxAt, box.transform.position);
+		Assert.True(box.gameObject.activeSelf);
+		Assert.True(box.Rigidbody().simulated);
+		Assert.True(spiritLight.isPlaying);
+		Assert.Equal(platformTime, platform.currentTime);
+	}
+
+	[Theory]
+	[InlineData("spikes", 0, true)]
+	[InlineData("dyn_spikes", 180, false)]
+	[InlineData("Acid", 180, true)]
+	public void SpikesKillUnlessLandedOnFromBehind(string name, float angle, bool dies)
+	{
+		Block("Floor", 0, -0.5f, 40, 1);
+		Trigger(name, 0, 0.25f, 1, 0.5f).transform.rotation = Quaternion.Euler(0, 0, angle);
+		MainPlayer player = Spawn<MainPlayer>(0, 8);
+		Frames(40);
+		Assert.Equal(dies, player.IsDead());
+	}
+
+	[Fact]
+	public void PlatformPushingThePlayerAgainstAWallCrushesIt()
+	{
+		MainPlayer player = OnFloor();
+		Block("Wall", -1, 2, 1, 4);
+		Platform(new Vector2(3, 1.5f), new Vector2(-10, 1.5f), 4);
+		Frames(60);
+		Assert.True(player.IsDead());
+	}
+
+	[Theory]
+	[InlineData(2, true)]
+	[InlineData(1, false)]
+	public void BoxOnTheHeadCrushesThePlayerOnlyWhenHeavy(float mass, bool dies)
+	{
+		MainPlayer player = OnFloor();
+		Box(0, 8).Rigidbody().mass = mass;
+		Frames(60);
+		Assert.Equal(dies, player.IsDead());
+	}
+
+	[Fact]
+	public void RestoreGivesTheZoneItsStateAndEnteredObjectsBack()
+	{
+		MainPlayer player = OnFloor(-10);
+		GravityZone zone = Zone(5, 2, 4, 4, 180);
+		FaceBox box = Box(5, 1);
+		// The level saves its state after the box has entered the zone.
+		level.enabled = false;
+		Frames(2);
+		level.enabled = true;
+		Frames(30);
+		zone.Trigger(true);
+		Frames(30);
+		Assert.False(box.HasGravityController(zone));
+		player.Kill(Player.CauseOfDeath.DeathTrigger);
+		Frames(101);
+		Assert.True(box.HasGravityController(zone));
+		Assert.True(zone.transform.Find("Lines").gameObject.activeSelf);
+		box.transform.position = new Vector3(10, 1, 0);
+		Frames(30);
+		Assert.False(box.HasGravityController(zone));
+		Assert.Equal(0.5f, box.transform.position.y, 2);
+	}
+}
