@@ -19,7 +19,7 @@ public class ActivateGameobjects : MonoBehaviour {
 				go.SetActive(activate);
 				// Includes the root and all its children, so nested objects that were turned off
 				// themselves get the same state.
-				foreach(Transform t in go.GetComponentsInChildren<Transform>()){
+				foreach(Transform t in go.GetComponentsInChildren<Transform>(true)){
 					t.gameObject.SetActive(activate);
 				}
 			}

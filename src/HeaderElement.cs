@@ -43,7 +43,8 @@ public class HeaderElement : MonoBehaviour
 
     void OnChange(Dictionary<string, string> languageValues)
     {
-        Change(currentKey);
+        if (languageValues.ContainsKey(currentKey))
+            textUIObject.text = languageValues[currentKey].ToUpper();
     }
 
     void Change(string keyFragment)

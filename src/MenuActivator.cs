@@ -65,7 +65,8 @@ public static class MenuActivator
 				inClosingState = Time.frameCount == closedAt;
 				return;
 			}
-			if ((InputManager.GetButtonDown("Menu") || triggerOpenMenu) && !GoToMenu.IsInMenuMode() && !GoToMenu.stalled)
+			// Not while the press that closed the LeaveGame overlay may still be read.
+			if ((InputManager.GetButtonDown("Menu") || triggerOpenMenu) && !GoToMenu.IsInMenuMode() && !GoToMenu.stalled && (LeaveGame.instance == null || LeaveGame.inactive))
 				OpenMenu();
 			triggerOpenMenu = false;
 		}

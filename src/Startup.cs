@@ -61,6 +61,10 @@ public class Startup : MonoBehaviour
 
 		ProgressManager.Load();
 
+		// Development builds show the scene name.
+		if (Debug.isDebugBuild)
+			DebugBuildInfo.Inititalize();
+
 		if (Input.touchSupported)
 			CreateTouchControls();
 	}

@@ -142,8 +142,8 @@ public class SubtitlesCore : MonoBehaviour
 						{
 							//No space left, take the rest of the sentence
 							_subtitleText.Add(inSentences[i].Substring(indexStart, inSentences[i].Length - indexStart));
-							// This can leave fewer text pieces than the textMax marker slots added
-							// below.
+							// Fewer pieces than first counted: the time is divided among those there are.
+							textMax = j + 1;
 							break;
 						}
 
@@ -216,6 +216,10 @@ public class SubtitlesCore : MonoBehaviour
 
 		instance.subtitleData = new SubtitleData(inText, inMarkerTextRaw.text);
 
+		// A marker mismatch leaves no markers: nothing shows.
+		if (instance.subtitleData.marker.Count == 0)
+			return;
+
 		// Marker times count from this call, because Reset set timer to 0.
 		instance.targetTime = instance.subtitleData.marker[0].start; //set the starting values
 		instance.endTime = instance.subtitleData.marker[0].end;
@@ -276,7 +280,6 @@ public class SubtitlesCore : MonoBehaviour
 
 		if (timer >= targetTime)
 		{
-			// There can be more markers than text pieces.
 			if (currentIndex < subtitleData.text.Count)
 			{
 				if (onSubtitleUpdate != null)

@@ -103,7 +103,7 @@ public class LeaveGame : MonoBehaviour
             }
         }
 
-        inactive = !active;
+        inactive = false;
         instance.ui.SetActive(active);
     }
 

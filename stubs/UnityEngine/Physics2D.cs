@@ -138,7 +138,10 @@ namespace UnityEngine
 	public class Physics2D
 	{
 		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
-		public static bool queriesHitTriggers = true, queriesStartInColliders = true;
+		// queriesHitTriggers as the project's ProjectSettings/Physics2DSettings.asset sets it ("m_QueriesHitTriggers: 0" turns it off).
+		public static bool queriesHitTriggers = !(System.IO.File.Exists(SettingsPath) && System.IO.File.ReadAllText(SettingsPath).Contains("m_QueriesHitTriggers: 0"));
+		public static bool queriesStartInColliders = true;
+		static string SettingsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Physics2DSettings.asset");
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		const float Skin = 0.01f, Eps = 1e-4f;
 
