@@ -57,6 +57,11 @@ namespace InBetween
         public static Achievement A14_Denial07Shortcut  = new Achievement( "shortcut" );
         public static Achievement A15_GoldenSpirits     = new Achievement("hope", 5, 1, Achievement.Type.CloudList);
 
+        // A static constructor makes the first call of any member, Setup too, run the field initializers.
+        static Achievements()
+        {
+        }
+
         /// <summary>
         /// Has no body; calling it makes the static fields above initialize and register every
         /// achievement.

@@ -39,10 +39,7 @@ namespace Trollpants.CloudOnce
 		{
 			variables[variable.Key] = variable;
 			string text;
-			if (saved.TryGetValue(variable.Key, out text))
-			{
-				variable.Text = text;
-			}
+			variable.Text = saved.TryGetValue(variable.Key, out text) ? text : variable.Default;
 		}
 
 		public void Save()
@@ -71,11 +68,12 @@ namespace Trollpants.CloudOnce.CloudPrefs
 	public abstract class CloudVariable
 	{
 		public readonly string Key;
+		internal readonly string Default;
 
 		protected CloudVariable(string key, string text)
 		{
 			Key = key;
-			Text = text;
+			Default = text;
 			CloudStorage.Register(this);
 		}
 
