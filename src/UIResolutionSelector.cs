@@ -62,6 +62,7 @@ public class UIResolutionSelector : UISelector
 
 	protected override void SetText()
 	{
+		text.text = texts[activeIndex];
 	}
 
 	bool isSubmit = false;

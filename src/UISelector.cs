@@ -133,10 +133,8 @@ public abstract class UISelector : MonoBehaviour
 
 			if (value != 0f)
 			{
-				// A held axis repeats at most actionsPerSecond times per second; the click is used
-				// up even when throttled.
+				// A held axis repeats at most actionsPerSecond times per second.
 				allow = t > nextAction;
-				click = 0f;
 				if (value > 0f)
 				{
 					SetAllColors(positive, highlightColor);
@@ -169,6 +167,8 @@ public abstract class UISelector : MonoBehaviour
 				// For example, at 5 actions per second the next step comes 0.2 s later.
 				nextAction = t + 1f / InBetweenInputModule.actionsPerSecond;
 			}
+			// The click is used up even when throttled, after Next or Prev could see it.
+			click = 0f;
 		}
 	}
 
