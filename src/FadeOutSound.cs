@@ -13,9 +13,7 @@ public class FadeOutSound : MonoBehaviour {
 		{
 				if (fadeOut)
 				{
-						// fadeSpeed is the Lerp factor itself, which clamps to 1, so the default
-						// of 2 silences in one frame.
-						audioSource.volume = Mathf.Lerp(audioSource.volume, 0, fadeSpeed);
+						audioSource.volume = Mathf.Lerp(audioSource.volume, 0, fadeSpeed * Time.deltaTime);
 				}
 		}
 

@@ -329,7 +329,7 @@ namespace SwipeGesture
         }
  
         public Direction GetSwipeDirection(Vector2 dir){
-            return Mathf.Abs(dir.x) > Mathf.Abs(dir.y) ? (dir.x > 0 ? Direction.Right : Direction.Left) : (dir.y > 0 ? Direction.Down : Direction.Up);
+            return Mathf.Abs(dir.x) > Mathf.Abs(dir.y) ? (dir.x > 0 ? Direction.Right : Direction.Left) : (dir.y > 0 ? Direction.Up : Direction.Down);
         }
     }
 }
