@@ -42,14 +42,14 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The level counts as reached and last played. The state is saved once every object has run
-	/// its Start.
+	/// The level counts as reached and last played. The state is saved one physics step after every
+	/// object has run its Start, once the zones have taken in the objects that start inside them.
 	/// </summary>
 	void Start()
 	{
 		ProgressManager.AddLevel(-1);
 		ProgressManager.SetLastPlayedLevel(-1);
-		Invoke("SaveState", 0f);
+		Invoke("SaveState", Time.fixedDeltaTime);
 	}
 
 	public void SetGravity(Vector2 gravity)

@@ -13,8 +13,8 @@ public class GameplayDeathTests : GameplayTest
 		Trigger("Acid", -5, 0.25f, 1, 0.5f);
 		ParticleSystem spiritLight = Spirit(1.5f, 1.5f).GetComponentInChildren<ParticleSystem>();
 		AutomatedPlatform platform = Platform(new Vector2(20, 10), new Vector2(25, 10), 2);
-		Frames(1);
-		Vector3 boxAt = box.transform.position;
+		Frames(2);
+		Vector3 boxAt = box.transform.position, playerAt = player.transform.position;
 		float platformTime = platform.currentTime;
 		int deaths = InBetween.Achievements.A13_DeathCount.currentProgress;
 		Frames(20);
@@ -36,7 +36,7 @@ public class GameplayDeathTests : GameplayTest
 		Assert.False(player.IsDead());
 		Assert.True(player.Rigidbody().simulated);
 		Assert.Equal(Vector2.down, level.gravityVector);
-		Assert.Equal(new Vector3(0, 1.5f, 0), player.transform.position);
+		Assert.Equal(playerAt, player.transform.position);
 		Assert.Equal(0, player.transform.eulerAngles.z, 1);
 		Assert.Equal(boxAt, box.transform.position);
 		Assert.True(box.gameObject.activeSelf);
@@ -85,10 +85,6 @@ public class GameplayDeathTests : GameplayTest
 		MainPlayer player = OnFloor(-10);
 		GravityZone zone = Zone(5, 2, 4, 4, 180);
 		FaceBox box = Box(5, 1);
-		// The level saves its state after the box has entered the zone.
-		level.enabled = false;
-		Frames(2);
-		level.enabled = true;
 		Frames(30);
 		zone.Trigger(true);
 		Frames(30);

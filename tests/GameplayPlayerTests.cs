@@ -66,7 +66,7 @@ public class GameplayPlayerTests : GameplayTest
 	}
 
 	[Theory]
-	[InlineData(0.19f, true)]
+	[InlineData(0.2f, true)]
 	[InlineData(0.5f, false)]
 	public void StepsUpOnlyLowLedges(float height, bool climbs)
 	{

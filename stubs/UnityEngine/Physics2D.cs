@@ -262,7 +262,7 @@ namespace UnityEngine
 				for (int a = 0; a < 2; a++)
 				{
 					if (delta[a] == 0) continue;
-					float move = delta[a];
+					float dist = Math.Abs(delta[a]);
 					int o = 1 - a;
 					foreach (Collider2D m in mine)
 					{
@@ -271,13 +271,14 @@ namespace UnityEngine
 						{
 							Bounds bx = x.bounds;
 							if (bm.min[o] >= bx.max[o] - Eps || bm.max[o] <= bx.min[o] + Eps) continue;
-							float gap = move > 0 ? bx.min[a] - bm.max[a] : bm.min[a] - bx.max[a];
-							if (gap >= -Skin && gap < Math.Abs(move)) move = Math.Sign(move) * Math.Max(gap, 0);
+							float gap = delta[a] > 0 ? bx.min[a] - bm.max[a] : bm.min[a] - bx.max[a];
+							// Bodies rest a contact gap of Eps apart, as Unity keeps one; a body in exact contact is eased out to it.
+							if (gap >= -Skin && gap - Eps < dist) dist = Math.Max(gap - Eps, -Eps);
 						}
 					}
-					if (move != delta[a]) { Vector2 v = rb.velocity; v[a] = 0; rb.velocity = v; }
+					if (dist != Math.Abs(delta[a])) { Vector2 v = rb.velocity; v[a] = 0; rb.velocity = v; }
 					Vector3 p = rb.transform.position;
-					p[a] += move;
+					p[a] += Math.Sign(delta[a]) * dist;
 					rb.transform.position = p;
 				}
 			}
