@@ -162,7 +162,7 @@ public class LevelSelection : MonoBehaviour
                     // Integer division comes before Ceil. With 10 buttons, b=5 gives row 0 against
                     // row 1, so down goes to the last button. On the final row, down goes to the
                     // next grid.
-                    if (Mathf.Ceil(b/6) != Mathf.Ceil(bs.Length / 6))
+                    if (Mathf.Ceil(b/6) != Mathf.Ceil((bs.Length - 1) / 6))
                     {
                         n.selectOnDown = bs[bs.Length - 1];
                     }

@@ -36,11 +36,14 @@ public class LevelSelectTests : GameTest
 		return SceneManager.GetActiveScene().name;
 	}
 
-	LevelSelection BuildGrid()
+	// filler: buttons the grid holds before its levels, so the grids run to more rows.
+	LevelSelection BuildGrid(int filler = 0)
 	{
 		GameObject chapter = Template("Chapter", typeof(RectTransform));
 		Add<Text>("Text", chapter.transform);
-		Template("Grid", typeof(RectTransform), typeof(GridLayoutGroup));
+		GameObject grid = Template("Grid", typeof(RectTransform), typeof(GridLayoutGroup));
+		for (int i = 0; i < filler; i++)
+			Add<Button>("Filler", grid.transform);
 		GameObject button = Template("Button", typeof(RectTransform), typeof(Button), typeof(EventTrigger));
 		Add<Text>("Text", button.transform);
 		GameObject go = Go("LevelSelection", null, false);
@@ -71,19 +74,23 @@ public class LevelSelectTests : GameTest
 	public void GridCellsFollowTheWidthAndNavigationCrossesGrids()
 	{
 		LevelSelection selection = null;
-		StartScene(() => selection = BuildGrid());
+		StartScene(() => selection = BuildGrid(9));
 		GridLayoutGroup[] grids = selection.GetComponentsInChildren<GridLayoutGroup>();
 		Assert.Equal(100f, grids[1].cellSize.x);
 		selection.GetComponent<RectTransform>().sizeDelta = new Vector2(1200f, 400f);
 		Frames();
 		Assert.Equal(200f, grids[1].cellSize.x);
+		// 12 buttons in the first grid (two full rows), 11 in the second.
 		Button[] first = grids[0].GetComponentsInChildren<Button>(), second = grids[1].GetComponentsInChildren<Button>();
 		Assert.Null(first[0].navigation.selectOnLeft);
-		Assert.Same(first[2], second[0].navigation.selectOnLeft);
-		Assert.Same(first[2], second[0].navigation.selectOnUp);
-		Assert.Same(second[0], first[2].navigation.selectOnRight);
-		Assert.Same(second[0], first[0].navigation.selectOnDown);
-		Assert.Null(second[1].navigation.selectOnRight);
+		Assert.Same(first[11], second[0].navigation.selectOnLeft);
+		Assert.Same(first[11], second[0].navigation.selectOnUp);
+		Assert.Same(second[0], first[11].navigation.selectOnRight);
+		Assert.Same(first[6], first[0].navigation.selectOnDown);
+		Assert.Same(first[0], first[6].navigation.selectOnUp);
+		Assert.Same(second[0], first[6].navigation.selectOnDown);
+		Assert.Same(second[10], second[5].navigation.selectOnDown);
+		Assert.Null(second[10].navigation.selectOnRight);
 	}
 
 	[Fact]
@@ -177,8 +184,7 @@ public class LevelSelectTests : GameTest
 		ProgressManager.AddLevel(1);
 		StartScene(() => BuildCarousel());
 		Assert.True(Preview(0).IsActive && Preview(0).IsEnabled && !Preview(1).IsEnabled);
-		Tap("LeftRight", 1f);
-		Tap("LeftRight", 1f);
+		Tap("LeftRight", -1f);
 		Assert.Equal("L_denial_02_m", Selected(0));
 		Press("Fire");
 		Assert.True(Heard("menu-error"));

@@ -213,7 +213,9 @@ public class MenuTests : GameTest
 	{
 		StartMenu();
 		Input.SetAxis("UpDown", -1f);
-		Frames(25);
+		Frames(7);
+		Assert.Equal("Options", Selected());
+		Frames(18);
 		Assert.Equal("NewGame", Selected());
 		Assert.True(Heard("menu-down"));
 		Func<string, string, bool> plays = (item, state) => GameObject.Find("Menu/Main/" + item).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
