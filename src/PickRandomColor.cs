@@ -10,7 +10,7 @@ public class PickRandomColor : MonoBehaviour {
 
 		float t;
 		Color lastColor = Color.black;
-		Color color;
+		Color color = Color.black;
 
 		void Start()
 		{

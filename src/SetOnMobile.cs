@@ -8,6 +8,8 @@ public abstract class SetOnMobile : MonoBehaviour {
 	public GameObject[] gameobjects;
 	public bool activateScriptOnConsoles;
 	private void Start() {
+		if(!Application.isMobilePlatform && !(activateScriptOnConsoles && Application.isConsolePlatform))
+			return;
 
 		if(!HasGameobjects()) {
 			//use this gameobject when none are assigned

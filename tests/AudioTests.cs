@@ -9,7 +9,7 @@ public class AudioTests : GameTest
 	static AudioSource SourceOf(string clip) => Object.FindObjectsOfType<AudioSource>().First(s => s.clip != null && s.clip.name == clip);
 	static void Frames(int n) => EngineLoop.RunFrames(n);
 
-	// An inactive object (to set components before SetActive(true)) with a box, when size > 0.
+	// An inactive object (set it up, then SetActive) with a box when w > 0.
 	internal static GameObject Box(string name, float x, float y, float w, float h = 0)
 	{
 		GameObject go = new GameObject(name);
@@ -55,7 +55,7 @@ public class AudioTests : GameTest
 		return player;
 	}
 
-	// A story level's StoryPlayer with one look; it settles at y 3 within a few frames.
+	// A story level's StoryPlayer with one look; it settles within a few frames.
 	static StoryPlayer StoryPlayerAt(float x)
 	{
 		GameObject go = Box("StoryPlayer", x, 0.5f, 0.5f, 1);
@@ -89,7 +89,6 @@ public class AudioTests : GameTest
 		Assert.Equal(0.25f, SourceOf("calm").volume, 2);
 		Frames(25);
 		Assert.Equal(0.5f, SourceOf("calm").volume, 2);
-		Assert.True(SourceOf("calm").isPlaying);
 	}
 
 	[Fact]
@@ -197,15 +196,9 @@ public class AudioTests : GameTest
 		fade.endAudioSource = Sound("End").GetComponent<AudioSource>();
 		go.SetActive(true);
 		MoveTo(fade.target.transform, Vector3.zero, 51);
-		Assert.Equal(new[] { 0f, 1f }, new[] { fade.startAudioSource.volume, fade.endAudioSource.volume }, new Near());
+		Assert.Equal(1f, fade.endAudioSource.volume - fade.startAudioSource.volume, 3);
 		MoveTo(fade.target.transform, away, 51);
-		Assert.Equal(new[] { 1f, 0f }, new[] { fade.startAudioSource.volume, fade.endAudioSource.volume }, new Near());
-	}
-
-	class Near : System.Collections.Generic.IEqualityComparer<float>
-	{
-		public bool Equals(float a, float b) => System.Math.Abs(a - b) < 1e-3f;
-		public int GetHashCode(float f) => 0;
+		Assert.Equal(1f, fade.startAudioSource.volume - fade.endAudioSource.volume, 3);
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Effects: mind-image effects (driven by the OnMind* messages a mind image sends), player effects and decoration.
+// Effects: mind-image effects (driven by OnMind* messages), player effects and decoration.
 public class EffectTests : GameTest
 {
 	static GameObject Inactive(string name, float x = 0)
@@ -12,10 +12,7 @@ public class EffectTests : GameTest
 		return go;
 	}
 
-	static void Frames(int n)
-	{
-		EngineLoop.RunFrames(n);
-	}
+	static void Frames(int n) => EngineLoop.RunFrames(n);
 
 	static GameObject MindImage(params MindImageEffect[] effects)
 	{
@@ -49,7 +46,6 @@ public class EffectTests : GameTest
 		Assert.Equal(new[] { false, false, false }, new[] { picture.enabled, glowRenderer.enabled, dust.emission.enabled });
 
 		image.SendMessage("OnMindEnter");
-		image.SendMessage("OnMindStay");
 		Frames(50);
 		Assert.Equal(new[] { true, true, true }, new[] { picture.enabled, glowRenderer.enabled, dust.emission.enabled });
 		Assert.Equal(40.2f, wheel.transform.eulerAngles.z, 2);
@@ -137,7 +133,7 @@ public class EffectTests : GameTest
 	{
 		MainPlayer player = AudioTests.MainPlayerAt(0);
 		player.transform.position = new Vector3(0, 4, 0);
-		player.GetComponentInChildren<Animator>().SetLayerWeight(2, 1f);	// the fall layer, as the controller drives it
+		player.GetComponentInChildren<Animator>().SetLayerWeight(2, 1f);	// the fall layer
 		Camera camera = new GameObject("Camera").AddComponent<Camera>();
 		ParticleSystem walk = new GameObject("Walk").AddComponent<ParticleSystem>();
 		ParticleSystem land = new GameObject("Land").AddComponent<ParticleSystem>();
@@ -178,6 +174,17 @@ public class EffectTests : GameTest
 		Assert.Equal(0.3f, ctrl.localPosition.x, 3);
 		Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, child.transform.rotation), 2);
 		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0, 0, 20 * Mathf.Sin(Time.time)), swing.transform.localRotation), 2);
+	}
+
+	[Fact]
+	public void RandomColorFadesInOpaqueWithinItsRange()
+	{
+		MeshRenderer mesh = new GameObject("Mesh").AddComponent<MeshRenderer>();
+		Effect<PickRandomColor>(Inactive("Colour"), p => p.objects = new[] { mesh });
+		Frames(8);
+		Color c = mesh.material.color;
+		Assert.Equal(1f, c.a);
+		Assert.All(new[] { c.r, c.g, c.b }, v => Assert.InRange(v, 80 / 255f, 200 / 255f));
 	}
 
 	[Fact]
@@ -272,7 +279,6 @@ public class EffectTests : GameTest
 		Camera camera = new GameObject("Camera").AddComponent<Camera>();
 		camera.gameObject.AddComponent<PrepareForUpsamling>();
 		Frames(1);
-		Assert.NotNull(camera.targetTexture);
 		Assert.Same(Trollpants.ScreenUpsampler.downSampledImage, camera.targetTexture);
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Touch controls: the joysticks Startup makes on touch devices, the swipe handler and the touch buttons.
+// Touch controls: Startup's joysticks, the swipe handler and the touch buttons.
 public class TouchTests : GameTest
 {
 	const float ppi = 96f;	// Screen.dpi after a reset, read once by the first joystick
@@ -156,11 +156,11 @@ public class TouchTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(100, 101, 102, 103, 104)]	// too slow
-	[InlineData(100, 110, 115, 118, 118)]	// too short
-	public void SlowOrShortSwipesEndWithoutASwipe(float a, float b, float c, float d, float e)
+	[InlineData(new float[] { 0, 2, 4, 6, 8, 10, 12, 14, 16, 18 })]	// too slow
+	[InlineData(new float[] { 0, 10, 15 })]	// too short
+	public void SlowOrShortSwipesEndWithoutASwipe(float[] ts)
 	{
-		SwipeLog log = Swipe(Vector2.right, a, b, c, d, e);
+		SwipeLog log = Swipe(Vector2.right, ts);
 		Assert.Contains("end", log.messages);
 		Assert.DoesNotContain("swipe", log.messages);
 	}
@@ -183,14 +183,17 @@ public class TouchTests : GameTest
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "level-complete");
 	}
 
-	[Fact]
-	public void ActivateOnMobileSwitchesItsObjectsOn()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ActivateOnMobileSwitchesItsObjectsOnOnlyOnMobile(bool mobile)
 	{
+		Application.SetMobile(mobile);
 		GameObject button = new GameObject("Button");
 		button.SetActive(false);
 		new GameObject("Mobile").AddComponent<ActivateOnMobile>().gameobjects = new[] { button };
 		EngineLoop.RunFrame();
-		Assert.True(button.activeSelf);
+		Assert.Equal(mobile, button.activeSelf);
 	}
 
 	[Fact]

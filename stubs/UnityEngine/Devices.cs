@@ -100,6 +100,7 @@ namespace UnityEngine
 		public static bool isPlaying => true;
 		public static bool isEditor => false;
 		public static bool isMobilePlatform => mobile;
+		public static bool isConsolePlatform => false;
 		public static RuntimePlatform platform => mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static string streamingAssetsPath => dataPath + "/StreamingAssets";
@@ -110,7 +111,7 @@ namespace UnityEngine
 		public static void SetMobile(bool isMobile) => mobile = isMobile;
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("Application.OpenURL " + url); }
-		internal static void ResetDevice() { mobile = false; quitRequested = false; lastOpenedURL = null; }
+		internal static void ResetDevice() { mobile = false; quitRequested = false; lastOpenedURL = null; Debug.isDebugBuild = false; }
 		internal static void Logged(string message, string trace, LogType type) => logMessageReceived?.Invoke(message, trace, type);
 	}
 
