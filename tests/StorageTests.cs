@@ -61,7 +61,7 @@ public abstract class StorageTest : GameTest, IDisposable
 public class StorageJobTests : StorageTest
 {
 	// Job 10 from its start: on a computer signed in to Steam the game saves to one encrypted remote file named after
-	// the encryption key, clears other remote files, and the next run reads what it saved.
+	// the encryption key, clears other remote files, and the next run loads the progress it saved.
 	[Fact]
 	public void SteamPlayerSavesToOneEncryptedRemoteFileThatTheNextRunReads()
 	{
@@ -71,12 +71,18 @@ public class StorageJobTests : StorageTest
 		File.WriteAllText(Path.Combine(Remote, "old2.sav"), "old");
 		Assert.Equal(typeof(SteamRemoteRepository), StartGame(false));
 
+		ProgressManager.AddLevel(2);
+		ProgressManager.AddLevel(4);
 		ProgressManager.SetLastPlayedLevel(2);
 
 		string file = Path.Combine(Remote, Encryption.key + ".txt");
 		Assert.Equal(new[] { file }, Directory.GetFiles(Remote));
 		Assert.DoesNotContain("78315161", File.ReadAllText(file, System.Text.Encoding.Unicode));
-		Assert.Equal("78315161c9ec4d338146a0dcfae8654a", new SteamRemoteRepository("InBetween", "_").GetString("InBetweenLastPlayedLevel"));
+		EngineLoop.Reset();
+		Assert.Equal(typeof(SteamRemoteRepository), StartGame(false));
+		Assert.Equal(2, ProgressManager.ContinueFromLastPlayed(false));
+		foreach (int id in new[] { 2, 4 })
+			Assert.True(ProgressManager.pCollection.Contains(ProgressManager.lCollection.GetSceneGUIDById(id)));
 	}
 }
 

@@ -79,9 +79,10 @@ public class StoryTests : GameTest
 		Assert.Equal(distance > 0f, player.GetFacing().x < 0f);
 	}
 
+	// The player walks through the zone to beyond it, then back in: re-entry keeps the look saved first.
 	[Theory]
-	[InlineData(0f, 5.5f, 4.5f)]
-	[InlineData(10f, 4.5f, 5.5f)]
+	[InlineData(0f, 8f, 4.5f)]
+	[InlineData(10f, 2f, 5.5f)]
 	public void ChangePlayerGFXSwapsLookAndSpeedBySideOfZone(float start, float changed, float back)
 	{
 		Ground();
@@ -211,6 +212,8 @@ public class StoryTests : GameTest
 			go.AddComponent<TouchActionButton>().exitGate = new GameObject("ExitGate").AddComponent<ExitGate>();
 			button = go.GetComponent<Button>();
 		});
+		// The level after the next: a second completion would load it.
+		SceneManager.RegisterScene(3, "L_denial_02_m", () => { });
 		int loads = 0;
 		SceneManager.sceneLoaded += (scene, mode) => loads++;
 		EngineLoop.RunFrame();
@@ -261,11 +264,14 @@ public class StoryTests : GameTest
 		Assert.True(leave.player.useInput);
 		Assert.False(UIMenu.stalled || GoToMenu.stalled);
 
+		MenuActivator.Initialize(true);
+		EngineLoop.RunFrame();
 		LeaveGame.SetUIActive();
 		Input.PressButton("Menu");
 		EngineLoop.RunFrame();
 		Assert.False(leave.ui.activeSelf);
 		Assert.True(leave.player.useInput);
+		Assert.False(MenuActivator.isOpen);
 		EngineLoop.RunFrames(19);
 		Assert.False(LeaveGame.inactive);
 		EngineLoop.RunFrames(2);

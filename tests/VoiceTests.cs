@@ -204,18 +204,26 @@ public class VoiceTests : GameTest
 		}
 	}
 
-	[Fact]
-	public void DebugBuildInfoShowsTheActiveScene()
+	// Startup shows the info in development builds only; it then follows the active scene.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void DevelopmentBuildShowsTheActiveScene(bool debugBuild)
 	{
-		StoryTests.StoryLevel(() => { });
-		DebugBuildInfo.Inititalize();
-		DebugBuildInfo.Inititalize();
+		Debug.isDebugBuild = debugBuild;
+		SceneManager.RegisterScene(0, "L_Startup", () => new GameObject("Startup").AddComponent<Startup>());
+		SceneManager.RegisterScene(2, "L_denial_01", () => { });
+		SceneManager.LoadScene(0);
 		EngineLoop.RunFrame();
-		Assert.Equal("L_denial_story_00", Object.FindObjectOfType<DebugBuildInfo>().GetComponentInChildren<Text>().text);
-		SceneManager.LoadScene("L_denial_01");
-		EngineLoop.RunFrame();
-		Assert.Single(Object.FindObjectsOfType<DebugBuildInfo>());
-		Assert.Equal("L_denial_01", Object.FindObjectOfType<DebugBuildInfo>().GetComponentInChildren<Text>().text);
+		Assert.Equal(debugBuild, Object.FindObjectOfType<DebugBuildInfo>() != null);
+		if (debugBuild)
+		{
+			Assert.Equal("L_Startup", Object.FindObjectOfType<DebugBuildInfo>().GetComponentInChildren<Text>().text);
+			SceneManager.LoadScene("L_denial_01");
+			EngineLoop.RunFrame();
+			Assert.Single(Object.FindObjectsOfType<DebugBuildInfo>());
+			Assert.Equal("L_denial_01", Object.FindObjectOfType<DebugBuildInfo>().GetComponentInChildren<Text>().text);
+		}
 	}
 
 	[Fact]
