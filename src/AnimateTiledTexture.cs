@@ -8,8 +8,7 @@ public class AnimateTiledTexture : MonoBehaviour
 	public enum AnimationMode
 	{
 		Loop,
-		Once,
-		PingPong
+		Once
 	}
 
 	[System.Serializable]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
 
 	public class AnimationClip : Object
 	{
@@ -68,7 +68,6 @@ namespace UnityEngine
 		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetInteger(string name, int value) { m_Params[name] = value; }
 		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void ResetTrigger(string name) { m_Params[name] = false; }
 
 		public float GetLayerWeight(int layerIndex)
 		{
@@ -169,19 +168,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (var s in m_States.Values)
-				{
-					if (s.enabled)
-						return true;
-				}
-				return false;
-			}
-		}
-
 		public bool Play()
 		{
 			return clip != null && Play(clip.name);
@@ -193,15 +179,6 @@ namespace UnityEngine
 				s.enabled = false;
 			this[animation].enabled = true;
 			return true;
-		}
-
-		public void Stop()
-		{
-			foreach (var s in m_States.Values)
-			{
-				s.enabled = false;
-				s.time = 0f;
-			}
 		}
 
 		void Start()

@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool bypassEffects { get; set; }
 		public bool bypassListenerEffects { get; set; }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
@@ -74,31 +72,10 @@ namespace UnityEngine
 			m_StartPosition = 0f;
 			m_OneShotEnd = -1f;
 		}
-
-		public void Pause()
-		{
-			m_StartPosition = Position;
-			m_Playing = false;
-		}
-
-		public void UnPause()
-		{
-			if (clip == null)
-				return;
-			m_StartTime = Time.unscaledTime;
-			m_Playing = true;
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-			m_OneShotEnd = Mathf.Max(m_OneShotEnd, Time.unscaledTime + clip.length / Mathf.Max(m_Pitch, 0.01f));
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public sealed class AudioLowPassFilter : Behaviour

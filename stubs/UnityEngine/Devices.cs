@@ -5,19 +5,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
-	// Host setters: SetAxis, PressButton/ReleaseButton, PressMouseButton/ReleaseMouseButton, SetTouches, and the
+	// Host setters: SetAxis, PressButton/ReleaseButton, PressMouseButton, SetTouches, and the
 	// settable touchSupported, mousePresent, mousePosition. A press reads as "down" during the next frame only.
 	public static class Input
 	{
@@ -33,20 +31,13 @@ namespace UnityEngine
 		public static void PressButton(string name) { held.Add(name); pendDown.Add(name); }
 		public static void ReleaseButton(string name) { if (held.Remove(name)) pendUp.Add(name); }
 		public static void PressMouseButton(int button) => PressButton("mouse " + button);
-		public static void ReleaseMouseButton(int button) => ReleaseButton("mouse " + button);
 		public static void SetTouches(params Touch[] touches) => touchList = (Touch[])touches.Clone();
 
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
 		public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 		public static bool GetButton(string buttonName) => held.Contains(buttonName);
 		public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
-		public static bool GetButtonUp(string buttonName) => up.Contains(buttonName);
-		public static bool GetKey(string name) => GetButton(name);
-		public static bool GetKeyDown(string name) => GetButtonDown(name);
-		public static bool GetKeyUp(string name) => GetButtonUp(name);
-		public static bool GetMouseButton(int button) => GetButton("mouse " + button);
 		public static bool GetMouseButtonDown(int button) => GetButtonDown("mouse " + button);
-		public static bool GetMouseButtonUp(int button) => GetButtonUp("mouse " + button);
 		public static Touch[] touches => (Touch[])touchList.Clone();
 		public static int touchCount => touchList.Length;
 		public static Touch GetTouch(int index) => touchList[index];
@@ -80,16 +71,13 @@ namespace UnityEngine
 		public static float dpi { get; set; } = 96f;
 		public static bool fullScreen { get; set; } = true;
 		public static Resolution[] resolutions => new[] { R(1280, 720), R(1366, 768), R(1600, 900), R(1920, 1080) };
-		public static Resolution currentResolution => R(width, height);
 		static Resolution R(int w, int h) => new Resolution { width = w, height = h, refreshRate = 60 };
 		public static void SetResolution(int width, int height, bool fullscreen) { SetSize(width, height); fullScreen = fullscreen; }
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
 		public static void SetSize(int width, int height) { Screen.width = width; Screen.height = height; }
 		internal static void ResetDevice() { SetSize(1920, 1080); dpi = 96f; fullScreen = true; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	// Host setter: SetMobile(bool). Quit and OpenURL are recorded (quitRequested, lastOpenedURL) and logged.
 	public static class Application
@@ -98,14 +86,9 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static bool isMobilePlatform => mobile;
 		public static bool isConsolePlatform => false;
-		public static RuntimePlatform platform => mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer;
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-		public static string streamingAssetsPath => dataPath + "/StreamingAssets";
-		public static string version => "1.0";
-		public static string productName => "InBetween";
 		public static bool quitRequested { get; private set; }
 		public static string lastOpenedURL { get; private set; }
 		public static void SetMobile(bool isMobile) => mobile = isMobile;
@@ -115,11 +98,9 @@ namespace UnityEngine
 		internal static void Logged(string message, string trace, LogType type) => logMessageReceived?.Invoke(message, trace, type);
 	}
 
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
 	public static class Cursor
 	{
 		public static bool visible { get; set; } = true;
-		public static CursorLockMode lockState { get; set; }
 	}
 
 	// Log/LogWarning write to standard output, LogError/LogException to standard error; drawing calls do nothing.
@@ -135,14 +116,8 @@ namespace UnityEngine
 			Application.Logged(text, trace, type);
 		}
 		public static void Log(object message) => Write(LogType.Log, message);
-		public static void Log(object message, Object context) => Write(LogType.Log, message);
-		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 		public static void LogWarning(object message) => Write(LogType.Warning, message);
-		public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
 		public static void LogError(object message) => Write(LogType.Error, message);
-		public static void LogError(object message, Object context) => Write(LogType.Error, message);
-		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 		public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true) { }

@@ -59,20 +59,16 @@ namespace UnityEngine
 	// Deterministic: every frame lasts Time.fixedDeltaTime of unscaled time, scaled by timeScale.
 	public static class Time
 	{
-		internal static double timeD, unscaledD, fixedTimeD, levelLoadD;
+		internal static double timeD, unscaledD, fixedTimeD;
 		internal static bool inFixed;
 		static float dt, udt;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static float time => (float)(inFixed ? fixedTimeD : timeD);
-		public static float fixedTime => (float)fixedTimeD;
 		public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-		public static float smoothDeltaTime => deltaTime;
 		public static float unscaledTime => (float)unscaledD;
 		public static float unscaledDeltaTime => udt;
 		public static float realtimeSinceStartup => (float)unscaledD;
-		public static float timeSinceLevelLoad => (float)(timeD - levelLoadD);
 		public static int frameCount { get; private set; }
 		internal static void Advance()
 		{
@@ -84,7 +80,7 @@ namespace UnityEngine
 		}
 		internal static void ResetClock()
 		{
-			timeD = unscaledD = fixedTimeD = levelLoadD = 0; dt = udt = 0; frameCount = 0;
+			timeD = unscaledD = fixedTimeD = 0; dt = udt = 0; frameCount = 0;
 			fixedDeltaTime = 0.02f; timeScale = 1f;
 		}
 	}

@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
 		protected bool m_Used;
 
 		public virtual void Reset() { m_Used = false; }
-		public virtual void Use() { m_Used = true; }
 		public virtual bool used { get { return m_Used; } }
 	}
 
@@ -32,7 +31,6 @@ namespace UnityEngine.EventSystems
 
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
 
-		public BaseInputModule currentInputModule { get { return m_EventSystem.currentInputModule; } }
 		public GameObject selectedObject
 		{
 			get { return m_EventSystem.currentSelectedGameObject; }
@@ -50,13 +48,11 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0 }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public Vector2 position { get; set; }
 		public InputButton button { get; set; }
-		public int pointerId { get; set; }
 	}
 
 	public abstract class UIBehaviour : MonoBehaviour
@@ -106,11 +102,6 @@ namespace UnityEngine.EventSystems
 				functor(h, eventData);
 			return handlers.Count > 0;
 		}
-
-		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-		{
-			return GetHandlers<T>(go).Count > 0;
-		}
 	}
 
 	public class EventSystem : UIBehaviour
@@ -141,7 +132,6 @@ namespace UnityEngine.EventSystems
 		public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
 		public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-		public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
 		public bool alreadySelecting { get; private set; }
 
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)

@@ -3,18 +3,14 @@ namespace UnityEngine
 {
 	public class GUI
 	{
-		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
 		public static Color contentColor { get; set; } = Color.white;
 
-		public static void Label(Rect position, string text) { }
 		public static string TextArea(Rect position, string text) { return text; }
 	}
 
 	public sealed class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		public GameObject gameObject => this;
 		public Transform transform => (Transform)comps[0];
-		public Scene scene => dontDestroy ? new Scene(-1, "DontDestroyOnLoad") : SceneManager.GetActiveScene();
 		public bool activeSelf => activeSelfF;
 		internal bool ActiveChain => activeSelfF && ((object)transform.parent == null || transform.parent.go.ActiveChain);
 		public bool activeInHierarchy => !template && !destroyed && ActiveChain;
@@ -38,7 +37,6 @@ namespace UnityEngine
 		{
 			if (activeSelfF != value) Engine.ChangeActive(this, () => activeSelfF = value);
 		}
-		public bool CompareTag(string tag) => this.tag == tag;
 
 		internal IEnumerable<GameObject> Tree()
 		{
@@ -90,11 +88,8 @@ namespace UnityEngine
 			return default(T);
 		}
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-		public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree().Where(g => includeInactive || g.ActiveChain).SelectMany(g => g.comps.OfType<T>()).ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Tree().Where(g => includeInactive || g.ActiveChain).SelectMany(g => g.comps.Where(type.IsInstanceOfType)).ToArray();
 		public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)
 		{
@@ -112,13 +107,6 @@ namespace UnityEngine
 			if (!Engine.SendToObject(this, methodName, value, value != null) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (GameObject g in Tree().ToArray()) any |= Engine.SendToObject(g, methodName, value, value != null);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 
 		static IEnumerable<GameObject> Active => Engine.objects.Where(g => g.activeInHierarchy).ToArray();
 		// Finds an active object by name, or by path ("a/b/c"; a leading "/" starts at a root object).
@@ -134,8 +122,5 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => Active.FirstOrDefault(g => g.tag == tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Active.Where(g => g.tag == tag).ToArray();
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 			get => this is Component c && (object)c.go != null ? c.go.nm : nm;
 			set { if (this is Component c && (object)c.go != null) c.go.nm = value; else nm = value; }
 		}
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object b ? this == b : o == null && destroyed;
 		public override int GetHashCode() => id;
@@ -33,22 +32,13 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => !Dead(o);
 
 		public static Object Instantiate(Object original) => Clone(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone(original, parent, worldPositionStays, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, (position, rotation));
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, false, (position, rotation));
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
 
 		public static void Destroy(Object obj) => Engine.DestroyLater(obj, -1);
-		public static void Destroy(Object obj, float t) => Engine.DestroyLater(obj, t);
 		public static void DestroyObject(Object obj) => Engine.DestroyLater(obj, -1);
-		public static void DestroyObject(Object obj, float t) => Engine.DestroyLater(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject g = target as GameObject ?? (target as Component)?.go;
@@ -207,20 +197,12 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string tag) => go.tag == tag;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, null, options);
 	}
 
 	public class Behaviour : Component
@@ -243,8 +225,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken, started;
 
-		public static void print(object message) => Debug.Log(message);
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!go.activeInHierarchy)
@@ -252,24 +232,17 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = this, root = routine };
+			var co = new Coroutine { owner = this };
 			co.stack.Push(routine);
 			Engine.coroutines.Add(co);
 			Engine.Step(co);
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName, null, false)?.Invoke(this, null));
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.root == routine) c.done = true; }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + Math.Max(0, time), rate = repeatRate });
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this));
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 	}
 
 	public class ScriptableObject : Object
@@ -283,7 +256,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int frame;
@@ -295,33 +267,5 @@ namespace UnityEngine
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> p;
-		public WaitUntil(Func<bool> predicate) { p = predicate; }
-		public override bool keepWaiting => !p();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> p;
-		public WaitWhile(Func<bool> predicate) { p = predicate; }
-		public override bool keepWaiting => p();
 	}
 }

@@ -5,29 +5,19 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
+	public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 
 	public sealed class PhysicsMaterial2D : Object
 	{
-		public float friction = 0.4f, bounciness;
-		public PhysicsMaterial2D() { }
-		public PhysicsMaterial2D(string name) { this.name = name; }
 	}
 
 	public sealed class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
-		public float angularVelocity, drag, angularDrag = 0.05f, gravityScale = 1f, mass = 1f;
-		public bool isKinematic, simulated = true, freezeRotation, useFullKinematicContacts;
+		public float gravityScale = 1f, mass = 1f;
+		public bool isKinematic, simulated = true;
 		public RigidbodyConstraints2D constraints;
 		[NonSerialized] internal Vector2? moveTo;
-		public RigidbodyType2D bodyType
-		{
-			get => isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-			set => isKinematic = value != RigidbodyType2D.Dynamic;
-		}
 		public Vector2 position
 		{
 			get => transform.position;
@@ -35,13 +25,12 @@ namespace UnityEngine
 		}
 		// Takes effect in the next physics step.
 		public void MovePosition(Vector2 position) { moveTo = position; }
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
 		internal bool Dynamic => simulated && !isKinematic;
 	}
 
 	public abstract class Collider2D : Behaviour
 	{
-		public bool isTrigger, usedByEffector;
+		public bool isTrigger;
 		public Vector2 offset;
 		public PhysicsMaterial2D sharedMaterial;
 		public Rigidbody2D attachedRigidbody
@@ -58,17 +47,12 @@ namespace UnityEngine
 		}
 		public Bounds bounds => Aabb();
 		internal abstract Bounds Aabb();
-		public bool OverlapPoint(Vector2 p) { Bounds b = bounds; return p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y; }
-		public bool IsTouching(Collider2D other) => Physics2D.contacts.ContainsKey(Physics2D.Key(this, other));
-		public bool IsTouchingLayers(int layerMask = Physics2D.AllLayers) =>
-			Physics2D.contacts.Values.Any(c => c.a == this && (layerMask & (1 << c.b.go.layer)) != 0 || c.b == this && (layerMask & (1 << c.a.go.layer)) != 0);
 	}
 
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = Vector2.one;
 		public float edgeRadius;
-		public bool autoTiling;
 		internal override Bounds Aabb()
 		{
 			Transform t = transform;
@@ -96,30 +80,25 @@ namespace UnityEngine
 	{
 		public Rigidbody2D connectedBody;
 		public bool enableCollision;
-		public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
 	}
 	public class AnchoredJoint2D : Joint2D
 	{
 		public Vector2 anchor, connectedAnchor;
-		public bool autoConfigureConnectedAnchor;
 	}
 	// Without a connected body it keeps its body on the line through connectedAnchor at angle (world degrees + body z).
 	public sealed class SliderJoint2D : AnchoredJoint2D
 	{
 		public float angle;
-		public bool useLimits, useMotor, autoConfigureAngle;
+		public bool useLimits, useMotor;
 	}
 
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
 		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody => collider.attachedRigidbody;
-		public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
 		public Vector2 relativeVelocity { get; internal set; }
-		public bool enabled => true;
 	}
 
 	public struct RaycastHit2D
@@ -131,18 +110,16 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public float fraction { get; set; }
 		public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-		public Transform transform => collider != null ? collider.transform : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5;
 		// queriesHitTriggers as the project's ProjectSettings/Physics2DSettings.asset sets it ("m_QueriesHitTriggers: 0" turns it off).
 		public static bool queriesHitTriggers = !(System.IO.File.Exists(SettingsPath) && System.IO.File.ReadAllText(SettingsPath).Contains("m_QueriesHitTriggers: 0"));
 		public static bool queriesStartInColliders = true;
 		static string SettingsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Physics2DSettings.asset");
-		public static Vector2 gravity = new Vector2(0, -9.81f);
 		const float Skin = 0.01f, Eps = 1e-4f;
 
 		internal class Contact { internal Collider2D a, b; internal bool trigger; }
@@ -230,8 +207,6 @@ namespace UnityEngine
 			return Query(layerMask).Where(c => { Bounds b = c.bounds; return b.min.x < max.x && b.max.x > min.x && b.min.y < max.y && b.max.y > min.y; }).ToArray();
 		}
 		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) => OverlapAreaAll(pointA, pointB, layerMask).FirstOrDefault();
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) => Query(layerMask).Where(c => c.OverlapPoint(point)).ToArray();
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => OverlapPointAll(point, layerMask).FirstOrDefault();
 
 		// The physics step, run after each round of FixedUpdate: moves the bodies, then sends contact messages.
 		internal static void Step(float dt)
@@ -344,7 +319,6 @@ namespace UnityEngine
 	{
 		public int value;
 		static string[] layerNames;
-		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		static string[] Layers
 		{
@@ -371,7 +345,6 @@ namespace UnityEngine
 			}
 		}
 		public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Layers, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Layers[layer] : "";
 		public static int GetMask(params string[] layerNames)
 		{
 			int m = 0;

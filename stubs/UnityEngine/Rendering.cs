@@ -24,9 +24,6 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public bool HasProperty(string name) { return m_Props.ContainsKey(name); }
 		public float GetFloat(string name) { return Get(name, 0f); }
@@ -36,9 +33,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) { m_Props[name] = (Vector4)value; }
 		public Vector4 GetVector(string name) { return Get(name, new Vector4()); }
 		public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-		public Vector2 GetTextureOffset(string name) { return Get(name + "_Offset", new Vector2(0f, 0f)); }
 		public void SetTextureOffset(string name, Vector2 value) { m_Props[name + "_Offset"] = value; }
 		public Vector2 GetTextureScale(string name) { return Get(name + "_Scale", new Vector2(1f, 1f)); }
 		public void SetTextureScale(string name, Vector2 value) { m_Props[name + "_Scale"] = value; }
@@ -61,8 +55,6 @@ namespace UnityEngine
 
 	public struct BoneWeight
 	{
-		public int boneIndex0 { get; set; }
-		public float weight0 { get; set; }
 	}
 
 	public sealed class Mesh : Object
@@ -81,7 +73,6 @@ namespace UnityEngine
 		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = PerVertex(value, m_Colors, "colors"); } }
 		public BoneWeight[] boneWeights { get { return (BoneWeight[])m_BoneWeights.Clone(); } set { m_BoneWeights = PerVertex(value, m_BoneWeights, "boneWeights"); } }
 		public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); RecalculateBounds(); } }
-		public int vertexCount { get { return m_Vertices.Length; } }
 		public Bounds bounds { get; set; }
 
 		// Per-vertex data must be empty or have one entry per vertex; anything else is refused.
@@ -108,17 +99,6 @@ namespace UnityEngine
 			foreach (var v in m_Vertices)
 				b.Encapsulate(v);
 			bounds = b;
-		}
-
-		public void Clear()
-		{
-			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
-			m_Uv = new Vector2[0];
-			m_Colors = new Color[0];
-			m_BoneWeights = new BoneWeight[0];
-			m_Triangles = new int[0];
-			bounds = new Bounds();
 		}
 
 		internal Mesh Copy()
@@ -211,8 +191,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture { get; set; }
 
 		// The first enabled camera tagged MainCamera, else the first enabled camera.
@@ -241,13 +219,6 @@ namespace UnityEngine
 			Vector3 d = position - transform.position;
 			return new Vector3((d.x / w + 1f) * 0.5f * Screen.width, (d.y / h + 1f) * 0.5f * Screen.height, d.z);
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			float h = orthographicSize, w = h * Screen.width / Screen.height;
-			Vector3 p = transform.position;
-			return new Vector3(p.x + (position.x / Screen.width * 2f - 1f) * w, p.y + (position.y / Screen.height * 2f - 1f) * h, p.z + position.z);
-		}
 	}
 
 	public sealed class ParticleSystem : Component
@@ -262,9 +233,6 @@ namespace UnityEngine
 
 			public float constantMin { get; set; }
 			public float constantMax { get; set; }
-			public float constant { get { return constantMax; } set { constantMin = value; constantMax = value; } }
-
-			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}
 
 		// A view on its particle system: changes made through any copy reach the system.

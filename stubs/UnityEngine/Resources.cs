@@ -2,7 +2,7 @@
 // it makes (TextAsset, AudioClip, Texture, Texture2D, Sprite, prefab GameObjects) and WWW.
 //
 // Path lookup ignores case and extension: Load("Voice/en/intro") finds Resources/Voice/en/intro.wav.
-//   .txt .json .bytes .csv .xml -> TextAsset (text, bytes)     .wav .ogg -> AudioClip (header values only)
+//   .txt .json .bytes .csv .xml -> TextAsset (text)            .wav .ogg -> AudioClip (header values only)
 //   .png -> Texture2D (size from the header; pixels are white)  a Texture2D also loads as a Sprite
 //   .prefab -> GameObject: an inactive template, not in the scene; Instantiate it to get a live copy.
 // A .prefab file is plain JSON, one object per GameObject (all keys optional):
@@ -39,7 +39,6 @@ namespace UnityEngine
 		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text => new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
-		public byte[] bytes => data;
 		public override string ToString() => text;
 	}
 
@@ -49,7 +48,6 @@ namespace UnityEngine
 		public int frequency { get; private set; }
 		public int channels { get; private set; }
 		public float length => frequency > 0 ? (float)samples / frequency : 0f;
-		public bool LoadAudioData() => true;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
 			new AudioClip { nm = name, samples = lengthSamples, channels = channels, frequency = frequency };
 		// RIFF/WAVE (fmt and data chunks) or Ogg Vorbis (identification header, last granule position).
@@ -97,8 +95,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		Color[] Pixels => pixels ?? (pixels = Enumerable.Repeat(Color.white, width * height).ToArray());
 		public Color GetPixel(int x, int y) => Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-		public void SetPixel(int x, int y, Color c) => Pixels[y * width + x] = c;
-		public Color[] GetPixels() => (Color[])Pixels.Clone();
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			var r = new Color[blockWidth * blockHeight];
@@ -106,8 +102,6 @@ namespace UnityEngine
 				for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
 			return r;
 		}
-		public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
-		public void Apply() { }
 	}
 
 	public sealed class Sprite : Object
@@ -125,7 +119,6 @@ namespace UnityEngine
 		public string url { get; }
 		public byte[] bytes { get; }
 		public string error { get; }
-		public bool isDone => true;
 		public WWW(string url)
 		{
 			this.url = url;
@@ -133,10 +126,8 @@ namespace UnityEngine
 			if (File.Exists(path)) bytes = File.ReadAllBytes(path);
 			else { bytes = new byte[0]; error = "Cannot read " + url; }
 		}
-		public string text => Encoding.UTF8.GetString(bytes);
 		public AudioClip GetAudioClip(bool threeD = false, bool stream = false) =>
 			error == null ? AudioClip.FromBytes(Path.GetFileNameWithoutExtension(url), bytes) : null;
-		public void Dispose() { }
 		object IEnumerator.Current => null;
 		bool IEnumerator.MoveNext() => false;
 		void IEnumerator.Reset() { }
@@ -179,14 +170,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			string k = Key(path);
-			return Index.Where(kv => k.Length == 0 || kv.Key.StartsWith(k + "/") || kv.Key == k)
-				.Select(kv => Load(kv.Key, systemTypeInstance)).Where(a => a != null).ToArray();
-		}
-		public static void UnloadAsset(Object assetToUnload) { }
 		internal static void Forget() { index = null; loaded.Clear(); }
 
 		static Object Asset(string file)

@@ -5,19 +5,13 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
 		internal Scene(int index, string name) { buildIndex = index; this.name = name; }
 		public int buildIndex { get; }
 		public string name { get; }
-		public bool isLoaded => IsValid();
-		public bool IsValid() => name != null;
-		public int rootCount => GetRootGameObjects().Length;
-		// Live root objects that are not kept with DontDestroyOnLoad.
-		public GameObject[] GetRootGameObjects() =>
-			Engine.objects.Where(g => (object)g.transform.parent == null && !g.dontDestroy && !g.destroyed).ToArray();
 		public static bool operator ==(Scene a, Scene b) => a.buildIndex == b.buildIndex && a.name == b.name;
 		public static bool operator !=(Scene a, Scene b) => !(a == b);
 		public override bool Equals(object o) => o is Scene s && s == this;
@@ -36,21 +30,11 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
-		public static int sceneCount => 1;
-		public static int sceneCountInBuildSettings => scenes.Count == 0 ? 0 : scenes.Keys.Max() + 1;
 		public static Scene GetActiveScene() => active;
-		public static Scene GetSceneByBuildIndex(int buildIndex) => scenes.TryGetValue(buildIndex, out var s) ? new Scene(buildIndex, s.name) : default(Scene);
-		public static Scene GetSceneByName(string name) => GetSceneByBuildIndex(IndexOf(name));
 		static int IndexOf(string name) => scenes.Where(s => s.Value.name == name || name.EndsWith("/" + s.Value.name)).Select(s => s.Key).DefaultIfEmpty(-1).First();
 
 		public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), sceneName);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
 		public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, "#" + sceneBuildIndex);
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
-		public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(IndexOf(sceneName), sceneName);
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(sceneBuildIndex, "#" + sceneBuildIndex);
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(sceneBuildIndex);
 
 		static void LoadScene(int index, string asked)
 		{
@@ -77,7 +61,6 @@ namespace UnityEngine.SceneManagement
 				foreach (GameObject g in Engine.objects.ToArray())
 					if ((object)g.transform.parent == null && !g.dontDestroy) Engine.DestroyNow(g);
 				active = new Scene(index, scenes[index].name);
-				Time.levelLoadD = Time.timeD;
 				scenes[index].build?.Invoke();
 				Engine.SendAll("OnLevelWasLoaded", index);
 				op.isDone = true;
@@ -95,12 +78,10 @@ namespace UnityEngine.SceneManagement
 namespace UnityEngine
 {
 	// Scene loads are done at the end of the frame; isDone is true once loaded. With allowSceneActivation false the
-	// load waits (progress 0.9) until it is set true.
+	// load waits until it is set true.
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1f : 0.9f;
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => lp; set => lp = value; }
 		public Quaternion localRotation { get => lr; set => lr = value.normalized; }
 		public Vector3 localScale { get => ls; set => ls = value; }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 		public Vector3 position
 		{
 			get => (object)parentT == null ? lp : parentT.TransformPoint(lp);
@@ -35,7 +34,6 @@ namespace UnityEngine
 		public Vector3 lossyScale => (object)parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = FromTo(Vector3.up, value); }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = FromTo(Vector3.right, value); }
-		public Vector3 forward => rotation * Vector3.forward;
 		static Quaternion FromTo(Vector3 a, Vector3 b)
 		{
 			Vector3 axis = Vector3.Cross(a, b);
@@ -55,11 +53,9 @@ namespace UnityEngine
 			return new Vector3(ls.x != 0 ? v.x / ls.x : 0, ls.y != 0 ? v.y / ls.y : 0, ls.z != 0 ? v.z / ls.z : 0);
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.Euler(eulers);
@@ -77,7 +73,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get => parentT; set => SetParent(value, true); }
-		public Transform root => (object)parentT == null ? this : parentT.root;
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -99,17 +94,14 @@ namespace UnityEngine
 			parentT = p;
 			p?.children.Add(this);
 		}
-		public bool IsChildOf(Transform p) => (object)this == p || (object)parentT != null && parentT.IsChildOf(p);
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public int GetSiblingIndex() => (object)parentT == null ? 0 : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)parentT == null) return;
 			parentT.children.Remove(this);
 			parentT.children.Insert(Math.Max(0, Math.Min(index, parentT.children.Count)), this);
 		}
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		// Child by name, or by path "a/b"; includes inactive children.
 		public Transform Find(string name)
@@ -145,7 +137,5 @@ namespace UnityEngine
 				return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y);
 			}
 		}
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta[(int)axis] = size;
-		public enum Axis { Horizontal = 0, Vertical = 1 }
 	}
 }

@@ -17,19 +17,15 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		Sprite m_Sprite;
-		float m_FillAmount = 1f;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 	}
 
 	public class Text : MaskableGraphic
 	{
 		protected string m_Text = "";
-		int m_FontSize = 14;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 	}
 
 	public struct Navigation
@@ -77,9 +73,6 @@ namespace UnityEngine.UI
 
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 		[field: NonSerialized]
 		protected bool hasSelection { get; private set; }
 		[field: NonSerialized]
@@ -239,11 +232,7 @@ namespace UnityEngine.UI
 		float m_Value;
 		SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public virtual float value { get { return m_Value; } set { Set(value); } }
 
 		public float normalizedValue
 		{
@@ -297,7 +286,6 @@ namespace UnityEngine.UI
 		public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
 	}
 
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	public class LayoutElement : UIBehaviour
