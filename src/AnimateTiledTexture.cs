@@ -30,7 +30,6 @@ public class AnimateTiledTexture : MonoBehaviour
 	protected int frame;
 	protected bool playing = true;
 	bool finished;
-	int direction = 1;
 	float frameTime;
 	Material material;
 
@@ -51,7 +50,6 @@ public class AnimateTiledTexture : MonoBehaviour
 
 		current = next;
 		finished = false;
-		direction = 1;
 		frameTime = 0f;
 		ShowFrame(current.startFrame);
 	}
@@ -66,27 +64,15 @@ public class AnimateTiledTexture : MonoBehaviour
 			NextFrame();
 	}
 
+	// After the last frame a looping clip starts over and a clip played once stops.
 	void NextFrame()
 	{
-		int next = frame + direction;
-		if (next < current.startFrame || next > current.endFrame)
-		{
-			if (current.mode == AnimationMode.Once)
-			{
-				finished = true;
-				return;
-			}
-			if (current.mode == AnimationMode.Loop)
-			{
-				next = current.startFrame;
-			}
-			else
-			{
-				direction = -direction;
-				next = Mathf.Clamp(frame + direction, current.startFrame, current.endFrame);
-			}
-		}
-		ShowFrame(next);
+		if (frame < current.endFrame)
+			ShowFrame(frame + 1);
+		else if (current.mode == AnimationMode.Loop)
+			ShowFrame(current.startFrame);
+		else
+			finished = true;
 	}
 
 	protected void ShowFrame(int index)

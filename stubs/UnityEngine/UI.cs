@@ -226,9 +226,7 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		float m_MinValue;
-		float m_MaxValue = 1f;
-		bool m_WholeNumbers;
+		// The range is Unity's default, 0 to 1: nothing in the game sets another.
 		float m_Value;
 		SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -236,29 +234,27 @@ namespace UnityEngine.UI
 
 		public float normalizedValue
 		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.Clamp01((m_Value - m_MinValue) / (m_MaxValue - m_MinValue)); }
-			set { Set(m_MinValue + (m_MaxValue - m_MinValue) * Mathf.Clamp01(value)); }
+			get { return m_Value; }
+			set { Set(value); }
 		}
 
 		void Set(float input)
 		{
-			float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers)
-				v = Mathf.Round(v);
+			float v = Mathf.Clamp01(input);
 			if (m_Value == v)
 				return;
 			m_Value = v;
 			m_OnValueChanged.Invoke(v);
 		}
 
-		// Left and right step the value (a tenth of the range, or 1 for whole numbers) unless an
+		// Left and right step the value by a tenth of the range unless an
 		// explicit neighbour lies that way.
 		public override Selectable FindSelectableOnLeft() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnLeft(); }
 		public override Selectable FindSelectableOnRight() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight(); }
 
 		public override void OnMove(AxisEventData eventData)
 		{
-			float step = m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
+			const float step = 0.1f;
 			if (!IsActive() || !IsInteractable())
 				base.OnMove(eventData);
 			else if (eventData.moveDir == MoveDirection.Left && FindSelectableOnLeft() == null)
