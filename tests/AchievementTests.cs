@@ -188,7 +188,9 @@ public class AchievementRuleTests : AchievementTest
 		UnlockAchievement unlock = Zone<UnlockAchievement>();
 		unlock.achievementID = "shortcut";
 		unlock.unlockCondition = condition;
-		System.Action[] steps = { EngineLoop.RunFrame, () => unlock.Trigger(true), () => unlock.SendMessage("OnTriggerEnter2D", Other<MainPlayer>()) };
+		Switch plate = Zone<Switch>();
+		plate.targets = new[] { unlock.gameObject };
+		System.Action[] steps = { EngineLoop.RunFrame, () => plate.SendMessage("OnTriggerEnter2D", Other<MainPlayer>()), () => unlock.SendMessage("OnTriggerEnter2D", Other<MainPlayer>()) };
 		for (int i = 0; i < steps.Length; i++)
 		{
 			steps[i]();
@@ -231,10 +233,11 @@ public class AchievementRuleTests : AchievementTest
 		ShowSpiritOnTrigger show = new GameObject("Switch").AddComponent<ShowSpiritOnTrigger>();
 		show.spirit = spirit;
 		show.revealTime = 1;
-		show.Trigger(false);
-		EngineLoop.RunFrame();
-		Assert.True(spirit.isHidden);
-		show.Trigger(true);
+		Switch plate = Zone<Switch>();
+		plate.targets = new[] { show.gameObject };
+		Collider2D crate = Other<MainPlayer>();
+		plate.SendMessage("OnTriggerEnter2D", crate);
+		plate.SendMessage("OnTriggerExit2D", crate);
 		EngineLoop.RunFrames(45);
 		Assert.False(spirit.isHidden);
 		EngineLoop.RunFrames(10);

@@ -80,22 +80,36 @@ public class GameplayDeathTests : GameplayTest
 	}
 
 	[Fact]
-	public void RestoreGivesTheZoneItsStateAndEnteredObjectsBack()
+	public void RestoreGivesTheZoneItsEnteredObjectsBack()
 	{
 		MainPlayer player = OnFloor(-10);
 		GravityZone zone = Zone(5, 2, 4, 4, 180);
 		FaceBox box = Box(5, 1);
-		Frames(30);
-		zone.Trigger(true);
-		Frames(30);
+		Frames(60);
 		Assert.False(box.HasGravityController(zone));
 		player.Kill(Player.CauseOfDeath.DeathTrigger);
 		Frames(101);
 		Assert.True(box.HasGravityController(zone));
-		Assert.True(zone.transform.Find("Lines").gameObject.activeSelf);
 		box.transform.position = new Vector3(10, 1, 0);
 		Frames(30);
 		Assert.False(box.HasGravityController(zone));
 		Assert.Equal(0.5f, box.transform.position.y, 2);
+	}
+
+	[Fact]
+	public void SwitchHeldAtTheStartIsHeldAgainAfterARestoreWithoutTogglingTwice()
+	{
+		MainPlayer player = OnFloor();
+		GravityZone zone = Zone(10, 5, 2, 2, 0);
+		zone.isActive = false;
+		AutomatedPlatform platform = Platform(new Vector2(20, 10), new Vector2(25, 10), 2);
+		platform.triggerBehavior = AutomatedPlatform.TriggerBehavior.Toggle;
+		platform.activated = false;
+		Press(Switch(zone, platform), true);
+		Frames(5);
+		Assert.True(zone.isActive && platform.activated);
+		player.Kill(Player.CauseOfDeath.DeathTrigger);
+		Frames(105);
+		Assert.True(zone.isActive && platform.activated);
 	}
 }

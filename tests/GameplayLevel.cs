@@ -102,6 +102,21 @@ public abstract class GameplayTest : GameTest
 		return spirit;
 	}
 
+	// A switch on a floor of its own at x -30, holding targets while a body is on it, and a crate beside it.
+	protected static FaceBox Switch(params Component[] targets)
+	{
+		Block("SwitchFloor", -30, -0.5f, 8, 1);
+		Trigger("Switch", -30, 0.25f, 2, 0.5f, "Untagged").AddComponent<Switch>().targets = targets.Select(t => t.gameObject).ToArray();
+		return Box(-33, 0.5f);
+	}
+
+	// Puts the crate on the switch or back beside it.
+	protected static void Press(FaceBox crate, bool on)
+	{
+		crate.transform.position = new Vector3(on ? -30 : -33, 0.5f, 0);
+		Frames(1);
+	}
+
 	// A zone whose gravity points along its own down, turned by angle degrees.
 	protected static GravityZone Zone(float x, float y, float w, float h, float angle)
 	{

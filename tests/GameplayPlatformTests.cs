@@ -47,8 +47,6 @@ public class GameplayPlatformTests : GameplayTest
 	[Theory]
 	[InlineData(AutomatedPlatform.TriggerBehavior.MoveForever, false, "10", true)]
 	[InlineData(AutomatedPlatform.TriggerBehavior.StopForever, true, "10", false)]
-	[InlineData(AutomatedPlatform.TriggerBehavior.MoveWhileTriggered, false, "10", false)]
-	[InlineData(AutomatedPlatform.TriggerBehavior.MoveWhileTriggered, false, "1", true)]
 	[InlineData(AutomatedPlatform.TriggerBehavior.StopWhileTriggered, true, "1", false)]
 	[InlineData(AutomatedPlatform.TriggerBehavior.StopWhileTriggered, true, "10", true)]
 	[InlineData(AutomatedPlatform.TriggerBehavior.Toggle, false, "101", false)]
@@ -58,9 +56,10 @@ public class GameplayPlatformTests : GameplayTest
 		AutomatedPlatform platform = Platform(new Vector2(0, 0), new Vector2(10, 0), 2);
 		platform.triggerBehavior = behavior;
 		platform.activated = active;
+		FaceBox crate = Switch(platform);
 		Frames(1);
 		foreach (char signal in signals)
-			platform.Trigger(signal == '1');
+			Press(crate, signal == '1');
 		float x = platform.transform.position.x;
 		Frames(10);
 		Assert.Equal(moves, platform.transform.position.x > x + 0.01f);

@@ -107,12 +107,13 @@ public class GameplayWallTests : GameplayTest
 	{
 		LocalAngerSpot spot = AngerSpot(LocalAngerSpot.StartSize.Small, behavior);
 		AnimationState state = spot.GetComponent<Animation>()["pulse"];
+		FaceBox crate = Switch(spot);
 		Frames(2);
 		Assert.Equal(idle, state.speed);
-		spot.Trigger(true);
+		Press(crate, true);
 		Frames(2);
 		Assert.Equal(triggered, state.speed);
-		spot.Trigger(false);
+		Press(crate, false);
 		Frames(2);
 		Assert.Equal(idle, state.speed);
 	}
