@@ -318,6 +318,10 @@ public class Player : PhysicsSimulatedObject
 		}
 		
 		
+		// Layer 2's weight is the fall strength: seconds airborne past the fall delay, up to 1 (a
+		// gravity turn starts at 1). Set before a landing resets the counter, so it holds on that frame.
+		myAnimator.SetLayerWeight(2, Mathf.Clamp01(fallAnimationCounter - fallAnimationDelay));
+
 		// Check if falling animation should play
 		bool moving = Vector2.Dot(directionVector, transform.position - previousPosition) > .01f;
 		if( !grounded && (moving || crushDistances[0] <= -.01f))

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Effects: mind-image effects (driven by OnMind* messages), player effects and decoration.
+// Effects: mind-image effects (driven by their image target), player effects and decoration.
 public class EffectTests : GameTest
 {
 	static GameObject Inactive(string name, float x = 0)
@@ -14,11 +14,28 @@ public class EffectTests : GameTest
 
 	static void Frames(int n) => EngineLoop.RunFrames(n);
 
+	// A player standing at x = 0 and, away from him, an image target (a trigger) with these effects.
 	static GameObject MindImage(params MindImageEffect[] effects)
 	{
-		GameObject image = new GameObject("MindImage");
+		AudioTests.MainPlayerAt(0);
+		GameObject image = AudioTests.Box("MindImage", 20, 1.5f, 1, 3);
+		image.GetComponent<BoxCollider2D>().isTrigger = true;
+		image.AddComponent<MindImageTarget>();
 		image.AddComponent<MultipleMindImageEffects>().effects = effects;
+		image.SetActive(true);
 		return image;
+	}
+
+	// Moves the image target onto the player, or back away from him.
+	static void Seen(GameObject image, bool seen) => image.transform.position = new Vector3(seen ? 0 : 20, 1.5f, 0);
+
+	// Counts what its image target hands it.
+	class Watcher : MindImageEffect
+	{
+		public int enters, stays, exits;
+		public override void OnEnter() { enters++; }
+		public override void OnStay() { stays++; }
+		public override void OnExit() { exits++; }
 	}
 
 	static T Effect<T>(GameObject go, System.Action<T> set) where T : Component
@@ -30,7 +47,7 @@ public class EffectTests : GameTest
 	}
 
 	[Fact]
-	public void MindImageHandsEnterStayAndExitToItsEffects()
+	public void WalkingThroughAMindImageShowsItAndRunsItsEffects()
 	{
 		RotatingObject wheel = new GameObject("Wheel").AddComponent<RotatingObject>();
 		ParticleSystem dust = new GameObject("Dust").AddComponent<ParticleSystem>();
@@ -39,20 +56,30 @@ public class EffectTests : GameTest
 		TiggerRenderer tigger = Effect<TiggerRenderer>(glow, t => t.shouldDisable = true);
 		ChangeSpeedOfRotatingObject faster = Effect<ChangeSpeedOfRotatingObject>(Inactive("Faster"), c => c.rotatingObject = wheel);
 		EnableParticleSystem particles = Effect<EnableParticleSystem>(Inactive("Particles"), c => c.ps = dust);
-		GameObject image = MindImage(tigger, faster, particles);
+		Watcher watcher = Effect<Watcher>(Inactive("Watcher"), w => { });
+		GameObject image = MindImage(tigger, faster, particles, watcher);
+		image.transform.position = new Vector3(5, 1.5f, 0);
 		MeshRenderer picture = image.AddComponent<MeshRenderer>();
-		image.AddComponent<MindImageReceiver>();
+		MindImageReceiver receiver = image.AddComponent<MindImageReceiver>();
 		Frames(1);
 		Assert.Equal(new[] { false, false, false }, new[] { picture.enabled, glowRenderer.enabled, dust.emission.enabled });
-
-		image.SendMessage("OnMindEnter");
-		Frames(50);
+		Input.SetAxis("LeftRight", 1);
+		for (int i = 0; i < 100 && watcher.enters == 0; i++)
+			Frames(1);
 		Assert.Equal(new[] { true, true, true }, new[] { picture.enabled, glowRenderer.enabled, dust.emission.enabled });
-		Assert.Equal(40.2f, wheel.transform.eulerAngles.z, 2);
+		Assert.Equal(40f, wheel.speed);
 
-		image.SendMessage("OnMindExit");
+		Frames(60);
+		Assert.Equal(new[] { 1, 1 }, new[] { watcher.enters, watcher.exits });
+		Assert.True(watcher.stays > 1);
 		Assert.Equal(new[] { true, false, false }, new[] { picture.enabled, glowRenderer.enabled, dust.emission.enabled });
 		Assert.Equal(10f, wheel.speed);
+
+		receiver.shouldDisable = true;
+		Input.SetAxis("LeftRight", -1);
+		Frames(120);
+		Assert.Equal(new[] { 2, 2 }, new[] { watcher.enters, watcher.exits });
+		Assert.False(picture.enabled);
 	}
 
 	[Fact]
@@ -61,12 +88,12 @@ public class EffectTests : GameTest
 		MeshRenderer mesh = new GameObject("Mesh").AddComponent<MeshRenderer>();
 		AnimateAlpha alpha = Effect<AnimateAlpha>(Inactive("Alpha"), a => { a.curve = AnimationCurve.Linear(0, 0, 1, 1); a.objects = new[] { mesh }; });
 		GameObject image = MindImage(alpha);
-		image.SendMessage("OnMindEnter");
+		Seen(image, true);
 		Frames(26);
 		Assert.Equal(0.5f, mesh.material.color.a, 3);
 		Frames(30);
 		Assert.Equal(1f, mesh.material.color.a);
-		image.SendMessage("OnMindExit");
+		Seen(image, false);
 		Frames(60);
 		Assert.Equal(0f, mesh.material.color.a);
 	}
@@ -79,11 +106,12 @@ public class EffectTests : GameTest
 		GameObject image = MindImage(cutoff);
 		Frames(60);
 		Assert.Equal(0.8f, mesh.material.GetFloat("_Cutoff"));
-		image.SendMessage("OnMindEnter");
+		Seen(image, true);
+		Frames(1);
 		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "box-spawn");
-		Frames(26);
+		Frames(25);
 		Assert.Equal(0.875f, mesh.material.GetFloat("_Cutoff"), 3);
-		image.SendMessage("OnMindExit");
+		Seen(image, false);
 		Frames(1);
 		Assert.Equal(0.875f, mesh.material.GetFloat("_Cutoff"), 3);
 		Frames(60);
@@ -104,12 +132,12 @@ public class EffectTests : GameTest
 		ChangeSpeedOfClock c2 = Effect<ChangeSpeedOfClock>(Inactive("C"), c => c.clock = clock);
 		GameObject image = MindImage(a, t, c2);
 		Assert.Equal(0.3f, animator.speed);
-		image.SendMessage("OnMindEnter");
+		Seen(image, true);
 		Frames(3);
 		Assert.Equal(1f, animator.speed);
 		Assert.Equal(new Vector2(2, 1), offset.speed);
 		Assert.Equal(-1, clock.additionalSeconds);
-		image.SendMessage("OnMindExit");
+		Seen(image, false);
 		Frames(3);
 		Assert.Equal(new Vector2(1, 0.5f), offset.speed);
 		Assert.Equal(new[] { 0.3f, -1f }, new[] { animator.speed, clock.additionalSeconds });
@@ -123,17 +151,19 @@ public class EffectTests : GameTest
 		GameObject image = MindImage(flicker);
 		Frames(300);
 		Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("flicker"));
-		image.SendMessage("OnMindEnter");
+		Seen(image, true);
 		Frames(1);
 		Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("flicker"));
 	}
 
 	[Fact]
-	public void PlayerEffectsFollowThePlayersAnimator()
+	public void PlayerEffectsFollowThePlayer()
 	{
 		MainPlayer player = AudioTests.MainPlayerAt(0);
-		player.transform.position = new Vector3(0, 4, 0);
-		player.GetComponentInChildren<Animator>().SetLayerWeight(2, 1f);	// the fall layer
+		player.transform.position = new Vector3(0, 4, 0);	// a step down
+		GameObject wall = AudioTests.Box("Wall", 20, 5, 1, 10);
+		wall.layer = LayerMask.NameToLayer("Static Level");
+		wall.SetActive(true);
 		Camera camera = new GameObject("Camera").AddComponent<Camera>();
 		ParticleSystem walk = new GameObject("Walk").AddComponent<ParticleSystem>();
 		ParticleSystem land = new GameObject("Land").AddComponent<ParticleSystem>();
@@ -141,12 +171,8 @@ public class EffectTests : GameTest
 		player.gameObject.AddComponent<WalkingParticles>().pWalking = walk;
 		player.gameObject.AddComponent<LandedParticles>().pLand = land;
 		player.gameObject.AddComponent<InBetween.Effects.CameraShake>().playerCamera = camera;
-		for (int i = 0; i < 100 && camera.transform.rotation == Quaternion.identity; i++)
-			Frames(1);
-		Assert.NotEqual(Quaternion.identity, camera.transform.rotation);
-		Assert.Equal(1, land.particleCount);
-		Frames(12);
-		Assert.Equal(Quaternion.identity, camera.transform.rotation);
+		Frames(40);
+		Assert.Equal(0, land.particleCount);
 
 		Assert.False(walk.emission.enabled);
 		Input.SetAxis("LeftRight", 1);
@@ -155,6 +181,14 @@ public class EffectTests : GameTest
 		Input.SetAxis("LeftRight", 0);
 		Frames(40);
 		Assert.False(walk.emission.enabled);
+
+		Input.SetAxis("GravityLeftRight", 1);	// falls across the room onto the wall
+		for (int i = 0; i < 100 && camera.transform.rotation == Quaternion.identity; i++)
+			Frames(1);
+		Assert.NotEqual(Quaternion.identity, camera.transform.rotation);
+		Assert.Equal(1, land.particleCount);
+		Frames(12);
+		Assert.Equal(Quaternion.identity, camera.transform.rotation);
 	}
 
 	[Fact]
