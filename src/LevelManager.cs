@@ -38,6 +38,7 @@ public class LevelManager : MonoBehaviour
 
 	void Awake()
 	{
+		EventSystemInstance.Create();
 		instance = this;
 	}
 
@@ -47,6 +48,7 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
+		MenuActivator.Initialize(true);
 		ProgressManager.AddLevel(-1);
 		ProgressManager.SetLastPlayedLevel(-1);
 		Invoke("SaveState", Time.fixedDeltaTime);

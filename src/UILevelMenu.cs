@@ -9,22 +9,33 @@ public class UILevelMenu : MonoBehaviour
 
 	static UILevelMenu instance;
 	UISelectors[] pages;
+	InputIntervalManager intervalManager;
+	int active;
 
+	// Down shows the next chapter's page, up the previous one; it stops at the first and last page.
 	void Awake()
 	{
 		instance = this;
+		intervalManager = new InputIntervalManager();
+		intervalManager.OnUpDownPressed = (float v) =>
+		{
+			pages[active].pController.IsActive = false;
+			active = Mathf.Clamp(active + (v < 0 ? 1 : -1), 0, pages.Length - 1);
+			pages[active].pController.IsActive = true;
+		};
 	}
 
 	// A chapter opens once one of its levels is reached; the chapter of the last played level is shown.
+	// The header beside each page's selectors gets its chapter's name.
 	void Start()
 	{
 		pages = GetComponentsInChildren<UISelectors>(true);
 		List<LevelCollectionChapter> chapters = ProgressManager.lCollection.chapters;
 		int lastPlayed = ProgressManager.ContinueFromLastPlayed(false);
-		int active = 0;
 		for (int i = 0; i < pages.Length && i < chapters.Count; i++)
 		{
 			pages[i].StartUpSelectors(chapters[i].levels);
+			pages[i].transform.parent.GetComponentInChildren<HeaderElement>().StartUpHeader(chapters[i].displayName);
 			bool reached = false;
 			foreach (GameObject go in pages[i].buttons)
 			{
@@ -43,6 +54,11 @@ public class UILevelMenu : MonoBehaviour
 		}
 		for (int i = 0; i < pages.Length && i < chapters.Count; i++)
 			pages[i].pController.IsActive = i == active;
+	}
+
+	void Update()
+	{
+		intervalManager.Update();
 	}
 
 	void OnHandlingSwipes()

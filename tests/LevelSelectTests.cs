@@ -36,6 +36,19 @@ public class LevelSelectTests : GameTest
 		return SceneManager.GetActiveScene().name;
 	}
 
+	// A puzzle level's scene holds its LevelManager.
+	static void Puzzle(int id, string name)
+	{
+		SceneManager.RegisterScene(id, name, () => Go("LevelManager").AddComponent<LevelManager>());
+	}
+
+	// The loaded level begins with the menu closed and time running.
+	static void AssertInPlay(string level)
+	{
+		Assert.Equal(level, Scene());
+		Assert.True(!MenuActivator.isOpen && Time.timeScale == 1f);
+	}
+
 	// filler: buttons the grid holds before its levels, so the grids run to more rows.
 	LevelSelection BuildGrid(int filler = 0)
 	{
@@ -61,13 +74,14 @@ public class LevelSelectTests : GameTest
 	public void LevelGridNavigatesAndLoadsTheSubmittedLevel()
 	{
 		StartScene(() => BuildGrid());
+		Puzzle(4, "L_bargaining_01");
 		Assert.Equal("L_denial_story_00", EventSystem.current.currentSelectedGameObject.GetComponentInChildren<Text>().text);
 		Tap("LeftRight", 1f);
 		Tap("LeftRight", 1f);
 		Tap("UpDown", -1f);
 		Assert.Equal("L_bargaining_01", EventSystem.current.currentSelectedGameObject.GetComponentInChildren<Text>().text);
 		Press("Submit");
-		Assert.Equal("L_bargaining_01", Scene());
+		AssertInPlay("L_bargaining_01");
 	}
 
 	[Fact]
@@ -108,6 +122,7 @@ public class LevelSelectTests : GameTest
 			spawn.scrollView = content.gameObject;
 			go.SetActive(true);
 		});
+		Puzzle(5, "L_bargaining_02");
 		Button[] buttons = content.GetComponentsInChildren<Button>();
 		Assert.Equal(7, buttons.Length);
 		Assert.Equal("Bargaining", buttons[4].GetComponentInChildren<Text>().text);
@@ -116,7 +131,7 @@ public class LevelSelectTests : GameTest
 		Assert.Equal(200f, buttons[5].GetComponent<RectTransform>().sizeDelta.x);
 		Assert.Equal(400f, content.sizeDelta.y);
 		buttons[6].onClick.Invoke();
-		Assert.Equal("L_bargaining_02", Scene());
+		AssertInPlay("L_bargaining_02");
 	}
 
 	static GameObject Selector(string name, System.Type button)
@@ -150,6 +165,9 @@ public class LevelSelectTests : GameTest
 			UISelectors selectors = Add<UISelectors>("Selectors", page);
 			selectors.levelSelector = level;
 			selectors.storySelector = selectors.endChapterSelector = story;
+			Transform header = Go("Header", page).transform;
+			Add<Text>("Text", header);
+			header.gameObject.AddComponent<HeaderElement>();
 			GameObject preview = Go("Preview", page);
 			preview.AddComponent<Animator>().runtimeAnimatorController = slides;
 			preview.AddComponent<MenuAudio>();
@@ -194,6 +212,45 @@ public class LevelSelectTests : GameTest
 		Assert.Null(GameObject.Find("Chapters/Locked/Box"));
 		Press("Fire");
 		Assert.Equal("L_denial_story_00", Scene());
+	}
+
+	static string Header(int page)
+	{
+		return GameObject.Find("Chapters/Page" + page + "/Header/Text").GetComponent<Text>().text;
+	}
+
+	[Fact]
+	public void ChapterHeadersShowTheLocalizedChapterNames()
+	{
+		StartScene(() => BuildCarousel());
+		Assert.True(Header(0) == "DENIAL" && Header(1) == "BARGAINING");
+		try
+		{
+			SmartLocalization.LanguageSystem.Instance.ChangeLanguage("de");
+			Assert.True(Header(0) == "VERLEUGNUNG" && Header(1) == "VERHANDELN");
+		}
+		finally
+		{
+			SmartLocalization.LanguageSystem.Instance.ChangeLanguage("en");
+		}
+	}
+
+	[Fact]
+	public void UpDownMovesBetweenChaptersAndTheSecondChaptersLevelLoads()
+	{
+		foreach (int id in new[] { 1, 2, 4 })
+			ProgressManager.AddLevel(id);
+		ProgressManager.SetLastPlayedLevel(2);
+		Button load = null;
+		StartScene(() => { BuildCarousel(); load = Go("Load").AddComponent<Button>(); load.gameObject.AddComponent<LoadLevelFromSelected>(); });
+		Tap("UpDown", -1f);
+		Tap("UpDown", -1f);
+		Assert.True(Preview(1).IsActive && !Preview(0).IsActive);
+		Tap("UpDown", 1f);
+		Assert.True(Preview(0).IsActive && !Preview(1).IsActive);
+		Tap("UpDown", -1f);
+		load.onClick.Invoke();
+		Assert.Equal("L_bargaining_01", Scene());
 	}
 
 	static void Swipe(GameObject receiver, float x)
