@@ -28,19 +28,19 @@ public static class BinaryReaderExtensions
 		transform.gameObject.SetActive(reader.ReadBoolean());
 	}
 
-	// Finds the GameObject at the written path among the loaded objects; null when the path is empty.
+	// Finds the GameObject with the written instance id among all loaded objects, active or not; null for 0.
 	public static GameObject ReadReference(this BinaryReader reader)
 	{
-		string path = reader.ReadString();
-		if (path.Length == 0)
+		int id = reader.ReadInt32();
+		if (id == 0)
 		{
 			return null;
 		}
-		foreach (Transform transform in Object.FindObjectsOfType<Transform>())
+		foreach (GameObject gameObject in Resources.FindObjectsOfTypeAll<GameObject>())
 		{
-			if (BinaryWriterExtensions.PathOf(transform) == path)
+			if (gameObject.GetInstanceID() == id)
 			{
-				return transform.gameObject;
+				return gameObject;
 			}
 		}
 		return null;

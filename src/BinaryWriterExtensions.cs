@@ -29,25 +29,15 @@ public static class BinaryWriterExtensions
 		writer.Write(transform.gameObject.activeSelf);
 	}
 
-	// A reference is the path of its GameObject in the scene, empty for null.
+	// A reference is the instance id of its GameObject, 0 for null.
 	public static void WriteReference(this BinaryWriter writer, Object obj)
 	{
 		if (obj == null)
 		{
-			writer.Write(string.Empty);
+			writer.Write(0);
 			return;
 		}
 		GameObject gameObject = obj is Component ? ((Component)obj).gameObject : (GameObject)obj;
-		writer.Write(PathOf(gameObject.transform));
-	}
-
-	public static string PathOf(Transform transform)
-	{
-		string path = transform.name;
-		for (Transform parent = transform.parent; parent != null; parent = parent.parent)
-		{
-			path = parent.name + "/" + path;
-		}
-		return path;
+		writer.Write(gameObject.GetInstanceID());
 	}
 }

@@ -23,6 +23,10 @@ public class LocalAngerSpot : MonoBehaviour, ITriggerable, IResettable
     private Animation myAnim;
     private float storedAnimationTime = -1;
 
+    // One AngerSpot effect over the level's objects serves every spot; it is made again once a restore has
+    // finished it.
+    private static Shatterizer angerEffect;
+
     public enum StartSize
     {
         FromCurrentTime,
@@ -94,6 +98,27 @@ public class LocalAngerSpot : MonoBehaviour, ITriggerable, IResettable
         circleCollider.radius = radius;
 
         this.visualsMaterial.SetFloat("_NoiseMoveFactor", radius);
+    }
+
+
+    /// <summary>
+    /// Runs after the effect's Update has parked the shatter point, so the nearest spot over a mesh moves it there.
+    /// </summary>
+    void LateUpdate ()
+    {
+        if (angerEffect == null)
+        {
+            angerEffect = Shatterizer.New(Shatterizer.ShatterMode.AngerSpot);
+            foreach (Transform root in FindObjectsOfType<Transform>())
+            {
+                if (root.parent == null)
+                {
+                    angerEffect.AddObject(root.gameObject);
+                }
+            }
+            angerEffect.Run();
+        }
+        angerEffect.UpdateLocally(this.circleCollider, this.transform.position, this.shatterStrength, this.circleCollider.radius);
     }
 
 

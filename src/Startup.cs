@@ -37,14 +37,17 @@ public class Startup : MonoBehaviour
 		MenuActivator.OpenMenu();
 	}
 
-	// Mobile devices save to CloudOnce and get the lighter effects; the Steam cloud wins when it is on.
+	// Consoles save to the Xbox storage. Mobile devices save to CloudOnce and get the lighter effects; elsewhere
+	// the Steam cloud wins when it is on.
 	static void SetUp()
 	{
 		bool mobile = Application.isMobilePlatform;
 		m_cloudProvider = mobile ? CloudProvider.CloudOnce : CloudProvider.None;
 		qfxQuality = mobile ? QFXQuality.Minimal : QFXQuality.Full;
 
-		if (SteamManager.Initialized && SteamTest.IsCloudEnabled)
+		if (Application.isConsolePlatform)
+			StorageInspector.repository = new XboxStorageRepository(storageKey, storageDivider);
+		else if (SteamManager.Initialized && SteamTest.IsCloudEnabled)
 			StorageInspector.repository = new SteamRemoteRepository(storageKey, storageDivider);
 		else if (m_cloudProvider == CloudProvider.CloudOnce)
 			StorageInspector.repository = new CloudOnceRepository(storageKey, storageDivider);

@@ -112,4 +112,24 @@ public class GameplayDeathTests : GameplayTest
 		Frames(105);
 		Assert.True(zone.isActive && platform.activated);
 	}
+
+	[Fact]
+	public void RestoreFindsTheSavedZoneAmongSameNamedOnesAndInactiveObjects()
+	{
+		MainPlayer player = OnFloor();
+		Zone(-15, 2, 4, 4, 180);
+		GravityZone zone = Zone(0, 2, 8, 6, 0);
+		FaceBox box = Box(2, 1);
+		Frames(5);
+		box.gameObject.SetActive(false);
+		player.Kill(Player.CauseOfDeath.DeathTrigger);
+		while (level.freezeObjects)
+			Frames(1);
+		Assert.True(player.HasGravityController(zone));
+		Assert.Equal(Vector2.down, player.GetGravityVector());
+		Assert.True(box.gameObject.activeSelf);
+		box.transform.position = new Vector3(10, 1, 0);
+		Frames(5);
+		Assert.False(box.HasGravityController(zone));
+	}
 }

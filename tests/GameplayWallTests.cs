@@ -118,6 +118,20 @@ public class GameplayWallTests : GameplayTest
 		Assert.Equal(idle, state.speed);
 	}
 
+	[Fact]
+	public void AngerSpotShattersTheMeshesInItsCircleOnly()
+	{
+		LocalAngerSpot spot = AngerSpot(LocalAngerSpot.StartSize.Small, LocalAngerSpot.AnimationBehavior.AlwaysPlay);
+		spot.transform.position = new Vector3(1, 1, 0);
+		Renderer inside = Visual("Inside", null), outside = Visual("Outside", null);
+		outside.transform.position = new Vector3(20, 0, 0);
+		Frames(30);
+		Assert.Equal(new Vector4(1, 1, 0, 0), inside.sharedMaterial.GetVector("_ShatterPosition"));
+		Assert.Equal(5, inside.sharedMaterial.GetFloat("_ShatterStrength"));
+		Assert.Equal(spot.GetComponent<CircleCollider2D>().radius, inside.sharedMaterial.GetFloat("_ShatterFalloffSize"));
+		Assert.Equal(new Vector4(-1000, -1000, 0, 0), outside.sharedMaterial.GetVector("_ShatterPosition"));
+	}
+
 	[Theory]
 	[InlineData(Shatterizer.ShatterMode.Destroy)]
 	[InlineData(Shatterizer.ShatterMode.Create)]

@@ -84,6 +84,18 @@ public class StorageJobTests : StorageTest
 		foreach (int id in new[] { 2, 4 })
 			Assert.True(ProgressManager.pCollection.Contains(ProgressManager.lCollection.GetSceneGUIDById(id)));
 	}
+
+	[Fact]
+	public void ConsoleSavesProgressThroughXboxStorageThatTheNextRunReads()
+	{
+		Application.SetConsole(true);
+		Assert.Equal(typeof(XboxStorageRepository), StartGame(false));
+		ProgressManager.AddLevel(2);
+		EngineLoop.Reset();
+		Application.SetConsole(true);
+		Assert.Equal(typeof(XboxStorageRepository), StartGame(false));
+		Assert.True(ProgressManager.pCollection.Contains(ProgressManager.lCollection.GetSceneGUIDById(2)));
+	}
 }
 
 public class StorageRuleTests : StorageTest

@@ -79,22 +79,24 @@ namespace UnityEngine
 
 	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
-	// Host setter: SetMobile(bool). Quit and OpenURL are recorded (quitRequested, lastOpenedURL) and logged.
+	// Host setters: SetMobile(bool), SetConsole(bool). Quit and OpenURL are recorded (quitRequested, lastOpenedURL)
+	// and logged.
 	public static class Application
 	{
-		static bool mobile;
+		static bool mobile, console;
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 		public static bool isPlaying => true;
 		public static bool isMobilePlatform => mobile;
-		public static bool isConsolePlatform => false;
+		public static bool isConsolePlatform => console;
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static bool quitRequested { get; private set; }
 		public static string lastOpenedURL { get; private set; }
 		public static void SetMobile(bool isMobile) => mobile = isMobile;
+		public static void SetConsole(bool isConsole) => console = isConsole;
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("Application.OpenURL " + url); }
-		internal static void ResetDevice() { mobile = false; quitRequested = false; lastOpenedURL = null; Debug.isDebugBuild = false; }
+		internal static void ResetDevice() { mobile = false; console = false; quitRequested = false; lastOpenedURL = null; Debug.isDebugBuild = false; }
 		internal static void Logged(string message, string trace, LogType type) => logMessageReceived?.Invoke(message, trace, type);
 	}
 

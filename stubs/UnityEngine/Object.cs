@@ -22,6 +22,7 @@ namespace UnityEngine
 			get => this is Component c && (object)c.go != null ? c.go.nm : nm;
 			set { if (this is Component c && (object)c.go != null) c.go.nm = value; else nm = value; }
 		}
+		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object b ? this == b : o == null && destroyed;
 		public override int GetHashCode() => id;

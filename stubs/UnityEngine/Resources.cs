@@ -157,6 +157,9 @@ namespace UnityEngine
 			}
 		}
 
+		// Every loaded object and component of the type, active or not.
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
+			Engine.objects.SelectMany(g => g.comps.Cast<Object>().Prepend(g)).Where(o => !o.destroyed).OfType<T>().ToArray();
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type systemTypeInstance)
