@@ -24,7 +24,7 @@ public class LocalAngerSpot : MonoBehaviour, ITriggerable, IResettable
     private float storedAnimationTime = -1;
 
     // One AngerSpot effect over the level's objects serves every spot; it is made again once a restore has
-    // finished it.
+    // finished it. Players are left out, so their own death shatter is not parked.
     private static Shatterizer angerEffect;
 
     public enum StartSize
@@ -111,7 +111,7 @@ public class LocalAngerSpot : MonoBehaviour, ITriggerable, IResettable
             angerEffect = Shatterizer.New(Shatterizer.ShatterMode.AngerSpot);
             foreach (Transform root in FindObjectsOfType<Transform>())
             {
-                if (root.parent == null)
+                if (root.parent == null && !root.GetComponent<Player>())
                 {
                     angerEffect.AddObject(root.gameObject);
                 }
