@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
-/// The chapters and levels of the game, read from Resources/LevelCollection.json.
+/// The chapters and levels of the game, kept in the prefab Resources/LevelCollection.
 /// </summary>
 public class LevelCollectionContainer : MonoBehaviour
 {
@@ -12,36 +11,12 @@ public class LevelCollectionContainer : MonoBehaviour
 
 	public static LevelCollectionContainer LoadByPrefab()
 	{
-		LevelCollectionContainer container = new GameObject("LevelCollection").AddComponent<LevelCollectionContainer>();
-		container.Load();
-		return container;
+		return Instantiate(Resources.Load<GameObject>("LevelCollection")).GetComponent<LevelCollectionContainer>();
 	}
 
-	/// <summary>
-	/// A level's scene has the level's name.
-	/// </summary>
 	public void Load()
 	{
-		chapters.Clear();
-		TextAsset data = Resources.Load<TextAsset>("LevelCollection");
-		using (JsonDocument document = JsonDocument.Parse(data.text))
-		{
-			foreach (JsonElement chapterData in document.RootElement.GetProperty("chapters").EnumerateArray())
-			{
-				LevelCollectionChapter chapter = new LevelCollectionChapter();
-				chapter.displayName = chapterData.GetProperty("displayName").GetString();
-				foreach (JsonElement levelData in chapterData.GetProperty("levels").EnumerateArray())
-				{
-					LevelCollectionLevel level = new LevelCollectionLevel();
-					level.name = levelData.GetProperty("name").GetString();
-					level.guid = levelData.GetProperty("guid").GetString();
-					level.id = levelData.GetProperty("id").GetInt32();
-					level.scene.name = level.name;
-					chapter.levels.Add(level);
-				}
-				chapters.Add(chapter);
-			}
-		}
+		chapters = Resources.Load<GameObject>("LevelCollection").GetComponent<LevelCollectionContainer>().chapters;
 	}
 
 	/// <summary>

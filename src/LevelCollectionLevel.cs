@@ -1,6 +1,7 @@
 /// <summary>
 /// One level of the collection; its id is the build index of its scene, -1 for none.
 /// </summary>
+[System.Serializable]
 public class LevelCollectionLevel
 {
 	public string name;

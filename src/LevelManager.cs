@@ -13,11 +13,18 @@ public class LevelManager : MonoBehaviour
 	private static LevelManager instance;
 
 	public Vector2 gravityVector = new Vector2(0f, -1f);
+	/// <summary>
 	/// Velocity added to each body per physics step.
+	/// </summary>
 	public float gravityAmount = 0.5f;
 	public bool freezeObjects;
-	/// Seconds from a death to the restore, and from completion to loading the next level.
+	/// <summary>
+	/// Seconds from a death to the restore.
+	/// </summary>
 	public float restoreDelay = 2f;
+	/// <summary>
+	/// Seconds from completion to loading the next level.
+	/// </summary>
 	public float completeDelay = 2f;
 
 	private Vector2 startGravity;

@@ -8,7 +8,6 @@ public class UILockedNotification : MonoBehaviour
 
 	public GameObject notification;
 	public Text text;
-	public string format = "{0}";
 
 	void Awake()
 	{
@@ -20,7 +19,7 @@ public class UILockedNotification : MonoBehaviour
 	{
 		if (instance != null)
 		{
-			instance.text.text = string.Format(instance.format, levelsLeft);
+			instance.text.text = levelsLeft.ToString();
 			instance.notification.SetActive(true);
 		}
 	}

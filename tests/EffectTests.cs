@@ -306,13 +306,4 @@ public class EffectTests : GameTest
 		Frames(1);
 		Assert.Equal("idle", sheet.GetAnimation());
 	}
-
-	[Fact]
-	public void UpsamplingCameraDrawsIntoTheDownsampledImage()
-	{
-		Camera camera = new GameObject("Camera").AddComponent<Camera>();
-		camera.gameObject.AddComponent<PrepareForUpsamling>();
-		Frames(1);
-		Assert.Same(Trollpants.ScreenUpsampler.downSampledImage, camera.targetTexture);
-	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -125,7 +126,7 @@ public class MenuOptionsTests : GameTest
 		StartOptions();
 		Assert.Equal(from, sound.normalizedValue);
 		sound.normalizedValue = to;
-		Assert.Equal(tick != null, Heard(tick ?? "menu-up") || Heard("menu-down"));
+		Assert.Equal(tick, Object.FindObjectsOfType<AudioSource>().Select(s => s.clip != null ? s.clip.name : null).FirstOrDefault(n => n == "menu-up" || n == "menu-down"));
 		Assert.Equal(to, AudioManager.Instance().userSoundVolume, 4);
 	}
 

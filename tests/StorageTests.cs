@@ -101,28 +101,17 @@ public class StorageJobTests : StorageTest
 public class StorageRuleTests : StorageTest
 {
 	[Theory]
-	[InlineData(false, null, "1", typeof(PlayerPrefsRepository))]
-	[InlineData(true, null, "1", typeof(CloudOnceRepository))]
-	[InlineData(true, User, "1", typeof(SteamRemoteRepository))]
-	[InlineData(false, User, "0", typeof(PlayerPrefsRepository))]
-	public void StartupPicksTheRepository(bool mobile, string user, string cloudApp, Type repository)
+	[InlineData(false, null, "1", "1", typeof(PlayerPrefsRepository))]
+	[InlineData(true, null, "1", "1", typeof(CloudOnceRepository))]
+	[InlineData(true, User, "1", "1", typeof(SteamRemoteRepository))]
+	[InlineData(false, User, "0", "1", typeof(PlayerPrefsRepository))]
+	[InlineData(false, User, "1", "0", typeof(PlayerPrefsRepository))]
+	public void StartupPicksTheRepository(bool mobile, string user, string cloudAccount, string cloudApp, Type repository)
 	{
 		Set("STEAM_USER_ID", user);
+		Set("STEAM_CLOUD_ACCOUNT", cloudAccount);
 		Set("STEAM_CLOUD_APP", cloudApp);
 		Assert.Equal(repository, StartGame(mobile));
-	}
-
-	[Theory]
-	[InlineData(null, "1", "1", false)]
-	[InlineData(User, "0", "1", false)]
-	[InlineData(User, "1", "0", false)]
-	[InlineData(User, "1", "1", true)]
-	public void SteamCloudIsOnOnlyForASignedInUserWithAccountAndAppCloud(string user, string account, string app, bool enabled)
-	{
-		Set("STEAM_USER_ID", user);
-		Set("STEAM_CLOUD_ACCOUNT", account);
-		Set("STEAM_CLOUD_APP", app);
-		Assert.Equal(enabled, SteamTest.IsCloudEnabled);
 	}
 
 	[Theory]

@@ -113,7 +113,6 @@ namespace Trollpants.CloudOnce.Internal
 	{
 		public readonly string ID;
 		public bool IsUnlocked { get; private set; }
-		public bool IsRevealed { get; private set; }
 		public double Progress { get; private set; }
 
 		public UnifiedAchievement(string id)
@@ -127,13 +126,13 @@ namespace Trollpants.CloudOnce.Internal
 			{
 				Debug.Log("[CloudOnce] Achievement unlocked: " + ID);
 			}
-			IsUnlocked = IsRevealed = true;
+			IsUnlocked = true;
 			Progress = 100.0;
 		}
 
 		public void Reveal()
 		{
-			IsRevealed = true;
+			Debug.Log("[CloudOnce] Achievement revealed: " + ID);
 		}
 
 		// progress is a percentage; reaching 100 unlocks.

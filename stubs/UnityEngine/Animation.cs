@@ -3,45 +3,39 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
-
 	public class AnimationClip : Object
 	{
 		// Set by whoever builds the clip, since no asset is imported.
 		public float length { get; set; }
-		public bool isLooping { get; set; }
 	}
 
 	public struct AnimatorStateInfo
 	{
 		readonly string m_Name;
 
-		internal AnimatorStateInfo(string name, float normalizedTime)
+		internal AnimatorStateInfo(string name)
 		{
 			m_Name = name;
-			this.normalizedTime = normalizedTime;
 		}
 
-		public float normalizedTime { get; }
 		public bool IsName(string name) { return m_Name == name; }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
-		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
 	// The controller asset: its clips give the states their lengths (a state is named like its clip),
-	// and its behaviours hear every state it enters and leaves.
+	// and its behaviours hear every state it leaves.
 	public class RuntimeAnimatorController : Object
 	{
 		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 		public List<StateMachineBehaviour> behaviours { get; } = new List<StateMachineBehaviour>();
 	}
 
-	// Holds parameters and the state given to Play (a MonoBehaviour here so that the frame loop ticks it). A state whose clip is not looping ends after the
-	// clip's length (scaled by speed); it then exits back to no state.
+	// Holds parameters and the state given to Play (a MonoBehaviour here so that the frame loop ticks it). A state ends
+	// after its clip's length (scaled by speed); it then exits back to no state.
 	public class Animator : MonoBehaviour
 	{
 		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
@@ -52,7 +46,6 @@ namespace UnityEngine
 		float m_StateTime;
 
 		public float speed { get; set; } = 1f;
-		public AnimatorUpdateMode updateMode { get; set; }
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		T Get<T>(string name)
@@ -92,30 +85,23 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			var clip = CurrentClip();
-			return new AnimatorStateInfo(m_State, clip != null && clip.length > 0f ? m_StateTime / clip.length : 0f);
+			return new AnimatorStateInfo(m_State);
 		}
 
-		void Notify(bool enter)
+		void NotifyExit()
 		{
 			if (runtimeAnimatorController == null || m_State == "")
 				return;
 			var info = GetCurrentAnimatorStateInfo(0);
 			foreach (var b in runtimeAnimatorController.behaviours.ToArray())
-			{
-				if (enter)
-					b.OnStateEnter(this, info, 0);
-				else
-					b.OnStateExit(this, info, 0);
-			}
+				b.OnStateExit(this, info, 0);
 		}
 
 		void ChangeState(string stateName)
 		{
-			Notify(false);
+			NotifyExit();
 			m_State = stateName;
 			m_StateTime = 0f;
-			Notify(true);
 		}
 
 		// Playing the state that is already current does not restart it.
@@ -130,8 +116,8 @@ namespace UnityEngine
 			var clip = CurrentClip();
 			if (clip == null)
 				return;
-			m_StateTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
-			if (!clip.isLooping && m_StateTime >= clip.length)
+			m_StateTime += Time.deltaTime * speed;
+			if (m_StateTime >= clip.length)
 				ChangeState("");
 		}
 	}
@@ -152,7 +138,6 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 
 		public AnimationState this[string name]
 		{
@@ -183,8 +168,7 @@ namespace UnityEngine
 
 		void Start()
 		{
-			if (playAutomatically)
-				Play();
+			Play();
 		}
 
 		void Update()
@@ -194,7 +178,7 @@ namespace UnityEngine
 				if (!s.enabled)
 					continue;
 				s.time += Time.deltaTime * s.speed;
-				if (s.clip != null && !s.clip.isLooping && s.time >= s.length)
+				if (s.clip != null && s.time >= s.length)
 				{
 					s.enabled = false;
 					s.time = 0f;

@@ -8,7 +8,7 @@ namespace UnityEngine
 		[System.NonSerialized]
 		bool m_Playing;
 		[System.NonSerialized]
-		float m_StartTime, m_StartPosition, m_OneShotEnd = -1f;
+		float m_StartTime, m_StartPosition;
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
@@ -53,7 +53,7 @@ namespace UnityEngine
 			{
 				if (m_Playing && Ended)
 					Stop();
-				return m_Playing || Time.unscaledTime < m_OneShotEnd;
+				return m_Playing;
 			}
 		}
 
@@ -70,7 +70,6 @@ namespace UnityEngine
 		{
 			m_Playing = false;
 			m_StartPosition = 0f;
-			m_OneShotEnd = -1f;
 		}
 	}
 

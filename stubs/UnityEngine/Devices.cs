@@ -11,31 +11,27 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
-	// Host setters: SetAxis, PressButton/ReleaseButton, PressMouseButton, SetTouches, and the
-	// settable touchSupported, mousePresent, mousePosition. A press reads as "down" during the next frame only.
+	// Host setters: SetAxis, PressButton/ReleaseButton, SetTouches, and the settable touchSupported and
+	// mousePresent. A press reads as "down" during the next frame only.
 	public static class Input
 	{
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly HashSet<string> held = new HashSet<string>(), pendDown = new HashSet<string>(), pendUp = new HashSet<string>();
-		static HashSet<string> down = new HashSet<string>(), up = new HashSet<string>();
+		static readonly HashSet<string> held = new HashSet<string>(), pendDown = new HashSet<string>();
+		static HashSet<string> down = new HashSet<string>();
 		static Touch[] touchList = new Touch[0];
 		public static bool touchSupported { get; set; }
 		public static bool mousePresent { get; set; } = true;
-		public static Vector3 mousePosition { get; set; }
 
 		public static void SetAxis(string name, float value) => axes[name] = value;
 		public static void PressButton(string name) { held.Add(name); pendDown.Add(name); }
-		public static void ReleaseButton(string name) { if (held.Remove(name)) pendUp.Add(name); }
-		public static void PressMouseButton(int button) => PressButton("mouse " + button);
+		public static void ReleaseButton(string name) => held.Remove(name);
 		public static void SetTouches(params Touch[] touches) => touchList = (Touch[])touches.Clone();
 
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
 		public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-		public static bool GetButton(string buttonName) => held.Contains(buttonName);
 		public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
 		public static bool GetMouseButtonDown(int button) => GetButtonDown("mouse " + button);
 		public static Touch[] touches => (Touch[])touchList.Clone();
@@ -45,13 +41,12 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			down = new HashSet<string>(pendDown); pendDown.Clear();
-			up = new HashSet<string>(pendUp); pendUp.Clear();
 		}
-		internal static void EndFrame() { down.Clear(); up.Clear(); }
+		internal static void EndFrame() => down.Clear();
 		internal static void ResetDevice()
 		{
-			axes.Clear(); held.Clear(); pendDown.Clear(); pendUp.Clear(); down.Clear(); up.Clear();
-			touchList = new Touch[0]; touchSupported = false; mousePresent = true; mousePosition = Vector3.zero;
+			axes.Clear(); held.Clear(); pendDown.Clear(); down.Clear();
+			touchList = new Touch[0]; touchSupported = false; mousePresent = true;
 		}
 	}
 
@@ -59,8 +54,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
-		public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
 	}
 
 	// Host setters: SetSize(width, height), dpi.
@@ -71,7 +64,7 @@ namespace UnityEngine
 		public static float dpi { get; set; } = 96f;
 		public static bool fullScreen { get; set; } = true;
 		public static Resolution[] resolutions => new[] { R(1280, 720), R(1366, 768), R(1600, 900), R(1920, 1080) };
-		static Resolution R(int w, int h) => new Resolution { width = w, height = h, refreshRate = 60 };
+		static Resolution R(int w, int h) => new Resolution { width = w, height = h };
 		public static void SetResolution(int width, int height, bool fullscreen) { SetSize(width, height); fullScreen = fullscreen; }
 		public static void SetSize(int width, int height) { Screen.width = width; Screen.height = height; }
 		internal static void ResetDevice() { SetSize(1920, 1080); dpi = 96f; fullScreen = true; }
@@ -79,25 +72,20 @@ namespace UnityEngine
 
 	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
-	// Host setters: SetMobile(bool), SetConsole(bool). Quit and OpenURL are recorded (quitRequested, lastOpenedURL)
-	// and logged.
+	// Host setters: SetMobile(bool), SetConsole(bool). Quit is recorded (quitRequested); Quit and OpenURL are logged.
 	public static class Application
 	{
 		static bool mobile, console;
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		public static event LogCallback logMessageReceived;
 		public static bool isPlaying => true;
 		public static bool isMobilePlatform => mobile;
 		public static bool isConsolePlatform => console;
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static bool quitRequested { get; private set; }
-		public static string lastOpenedURL { get; private set; }
 		public static void SetMobile(bool isMobile) => mobile = isMobile;
 		public static void SetConsole(bool isConsole) => console = isConsole;
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
-		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("Application.OpenURL " + url); }
-		internal static void ResetDevice() { mobile = false; console = false; quitRequested = false; lastOpenedURL = null; Debug.isDebugBuild = false; }
-		internal static void Logged(string message, string trace, LogType type) => logMessageReceived?.Invoke(message, trace, type);
+		public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
+		internal static void ResetDevice() { mobile = false; console = false; quitRequested = false; Debug.isDebugBuild = false; }
 	}
 
 	public static class Cursor
@@ -115,7 +103,6 @@ namespace UnityEngine
 			if (type == LogType.Log) Console.WriteLine(text);
 			else if (type == LogType.Warning) Console.WriteLine("Warning: " + text);
 			else Console.Error.WriteLine((type == LogType.Exception ? "Exception: " : "Error: ") + text + (trace.Length > 0 ? "\n" + trace : ""));
-			Application.Logged(text, trace, type);
 		}
 		public static void Log(object message) => Write(LogType.Log, message);
 		public static void LogWarning(object message) => Write(LogType.Warning, message);

@@ -52,8 +52,6 @@ namespace UnityEngine
 			Time.ResetClock(); Input.ResetDevice(); Screen.ResetDevice(); Application.ResetDevice();
 			SceneManager.ResetScenes(); PlayerPrefs.Forget(); Resources.Forget(); Random.InitState(0);
 		}
-		public static void SendApplicationPause(bool paused) => Engine.SendAll("OnApplicationPause", paused);
-		public static void SendApplicationFocus(bool focused) => Engine.SendAll("OnApplicationFocus", focused);
 	}
 
 	// Deterministic: every frame lasts Time.fixedDeltaTime of unscaled time, scaled by timeScale.
@@ -95,7 +93,7 @@ namespace UnityEngine
 		internal static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
 		internal static bool inFrame;
 
-		internal class Invocation { internal MonoBehaviour owner; internal string method; internal double due; internal float rate; }
+		internal class Invocation { internal MonoBehaviour owner; internal string method; internal double due; }
 
 		// Message methods: found by name at any accessibility on the most-derived class that declares one.
 		static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
@@ -217,7 +215,7 @@ namespace UnityEngine
 				foreach (Invocation i in invokes)
 					if (i.due <= Time.timeD + 1e-7 && (next == null || i.due < next.due)) next = i;
 				if (next == null) return;
-				if (next.rate > 0) next.due += next.rate; else invokes.Remove(next);
+				invokes.Remove(next);
 				MonoBehaviour mb = next.owner;
 				if (mb.destroyed) { invokes.Remove(next); continue; }
 				MethodInfo m = Find(mb.GetType(), next.method, null, false);
@@ -249,7 +247,6 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.wait = y;
 				co.frame = Time.frameCount;
-				if (y is WaitForSeconds w) co.resumeAt = Time.timeD + w.seconds;
 				return;
 			}
 		}
@@ -258,10 +255,7 @@ namespace UnityEngine
 			foreach (Coroutine co in coroutines.ToArray())
 			{
 				if (co.done || co.owner.destroyed) continue;
-				bool ready = co.wait is WaitForSeconds ? Time.timeD + 1e-7 >= co.resumeAt
-					: co.wait is Coroutine other ? other.done
-					: co.wait is AsyncOperation op ? op.isDone
-					: Time.frameCount > co.frame;
+				bool ready = co.wait is Coroutine other ? other.done : Time.frameCount > co.frame;
 				if (ready) Step(co);
 			}
 			coroutines.RemoveAll(c => c.done || c.owner.destroyed);

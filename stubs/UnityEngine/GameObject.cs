@@ -56,9 +56,8 @@ namespace UnityEngine
 			}
 			if (require)
 				foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-					foreach (Type rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-						if (rt != null && GetComponent(rt) == null)
-							AddComp(rt == typeof(Collider2D) ? typeof(BoxCollider2D) : rt, wake, true);
+					if (GetComponent(r.m_Type0) == null)
+						AddComp(r.m_Type0 == typeof(Collider2D) ? typeof(BoxCollider2D) : r.m_Type0, wake, true);
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.go = this;
 			comps.Add(c);

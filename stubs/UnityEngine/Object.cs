@@ -240,9 +240,8 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + Math.Max(0, time), rate = repeatRate });
+		public void Invoke(string methodName, float time) =>
+			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + Math.Max(0, time) });
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 	}
 
@@ -260,13 +259,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int frame;
-		internal double resumeAt;
 		internal bool done;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
 }

@@ -52,11 +52,10 @@ namespace UnityEngine
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = Vector2.one;
-		public float edgeRadius;
 		internal override Bounds Aabb()
 		{
 			Transform t = transform;
-			Vector2 h = size * 0.5f + new Vector2(edgeRadius, edgeRadius);
+			Vector2 h = size * 0.5f;
 			var b = new Bounds(t.TransformPoint(offset - h), Vector3.zero);
 			b.Encapsulate(t.TransformPoint(offset + h));
 			b.Encapsulate(t.TransformPoint(offset + new Vector2(h.x, -h.y)));
@@ -95,10 +94,8 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
-		public Vector2 relativeVelocity { get; internal set; }
 	}
 
 	public struct RaycastHit2D
@@ -106,7 +103,6 @@ namespace UnityEngine
 		public Collider2D collider { get; set; }
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
-		public Vector2 centroid { get; set; }
 		public float distance { get; set; }
 		public float fraction { get; set; }
 		public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
@@ -118,7 +114,6 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = -5;
 		// queriesHitTriggers as the project's ProjectSettings/Physics2DSettings.asset sets it ("m_QueriesHitTriggers: 0" turns it off).
 		public static bool queriesHitTriggers = !(System.IO.File.Exists(SettingsPath) && System.IO.File.ReadAllText(SettingsPath).Contains("m_QueriesHitTriggers: 0"));
-		public static bool queriesStartInColliders = true;
 		static string SettingsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "Physics2DSettings.asset");
 		const float Skin = 0.01f, Eps = 1e-4f;
 
@@ -162,7 +157,7 @@ namespace UnityEngine
 				tmax = Math.Min(tmax, t2);
 				if (t > tmax) return false;
 			}
-			return t > 0 || queriesStartInColliders;
+			return true;
 		}
 
 		static RaycastHit2D[] Cast(Vector2 origin, Vector2 half, Vector2 direction, float distance, int mask, bool box)
@@ -180,7 +175,7 @@ namespace UnityEngine
 				if (box && n.y != 0) p.y = n.y > 0 ? b.max.y : b.min.y;
 				hits.Add(new RaycastHit2D
 				{
-					collider = c, point = p, normal = n, centroid = centroid, distance = t,
+					collider = c, point = p, normal = n, distance = t,
 					fraction = distance > 0 && !float.IsInfinity(distance) ? t / distance : 0
 				});
 			}
@@ -294,11 +289,10 @@ namespace UnityEngine
 			}
 			else
 			{
-				Tell(c.a, "OnCollision" + phase, new Collision2D { collider = c.b, otherCollider = c.a, relativeVelocity = Vel(c.b) - Vel(c.a) });
-				Tell(c.b, "OnCollision" + phase, new Collision2D { collider = c.a, otherCollider = c.b, relativeVelocity = Vel(c.a) - Vel(c.b) });
+				Tell(c.a, "OnCollision" + phase, new Collision2D { collider = c.b });
+				Tell(c.b, "OnCollision" + phase, new Collision2D { collider = c.a });
 			}
 		}
-		static Vector2 Vel(Collider2D c) => c.attachedRigidbody?.velocity ?? Vector2.zero;
 		static void Tell(Collider2D c, string message, object arg)
 		{
 			if (c.destroyed) return;

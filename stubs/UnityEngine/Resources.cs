@@ -46,10 +46,9 @@ namespace UnityEngine
 	{
 		public int samples { get; private set; }
 		public int frequency { get; private set; }
-		public int channels { get; private set; }
 		public float length => frequency > 0 ? (float)samples / frequency : 0f;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { nm = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			new AudioClip { nm = name, samples = lengthSamples, frequency = frequency };
 		// RIFF/WAVE (fmt and data chunks) or Ogg Vorbis (identification header, last granule position).
 		internal static AudioClip FromBytes(string name, byte[] b)
 		{
@@ -61,7 +60,7 @@ namespace UnityEngine
 				{
 					string id = Encoding.ASCII.GetString(b, p, 4);
 					int size = BitConverter.ToInt32(b, p + 4);
-					if (id == "fmt ") { c.channels = BitConverter.ToInt16(b, p + 10); c.frequency = BitConverter.ToInt32(b, p + 12); align = Math.Max(1, (int)BitConverter.ToInt16(b, p + 20)); }
+					if (id == "fmt ") { c.frequency = BitConverter.ToInt32(b, p + 12); align = Math.Max(1, (int)BitConverter.ToInt16(b, p + 20)); }
 					else if (id == "data") c.samples = Math.Min(size, b.Length - p - 8) / align;
 					p += 8 + size + (size & 1);
 				}
@@ -69,7 +68,7 @@ namespace UnityEngine
 			else if (b.Length > 40 && Encoding.ASCII.GetString(b, 0, 4) == "OggS")
 			{
 				int v = IndexOf(b, Encoding.ASCII.GetBytes("\x01vorbis"), 0);
-				if (v >= 0) { c.channels = b[v + 11]; c.frequency = BitConverter.ToInt32(b, v + 12); }
+				if (v >= 0) c.frequency = BitConverter.ToInt32(b, v + 12);
 				for (int p = b.Length - 27; p >= 0; p--)
 					if (b[p] == 'O' && b[p + 1] == 'g' && b[p + 2] == 'g' && b[p + 3] == 'S') { c.samples = (int)BitConverter.ToInt64(b, p + 6); break; }
 			}
@@ -108,9 +107,8 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-			new Sprite { texture = texture, rect = rect, pivot = pivot, nm = texture != null ? texture.name : "" };
+			new Sprite { texture = texture, rect = rect, nm = texture != null ? texture.name : "" };
 	}
 
 	// Reads files (file:// URLs or plain paths) at once; other URLs give an error.

@@ -73,10 +73,6 @@ namespace UnityEngine.UI
 
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		[field: NonSerialized]
-		protected bool hasSelection { get; private set; }
-		[field: NonSerialized]
-		protected bool isPointerDown { get; private set; }
 
 		protected override void Awake()
 		{
@@ -149,17 +145,11 @@ namespace UnityEngine.UI
 				return;
 			if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
 				EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-			isPointerDown = true;
 		}
 
-		public virtual void OnPointerUp(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				isPointerDown = false;
-		}
-
-		public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; }
-		public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; }
+		public virtual void OnPointerUp(PointerEventData eventData) { }
+		public virtual void OnSelect(BaseEventData eventData) { }
+		public virtual void OnDeselect(BaseEventData eventData) { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler, ISubmitHandler

@@ -6,21 +6,101 @@ namespace Trollpants.CloudOnce
 	// through reflection.
 	public static class Achievements
 	{
-		public static UnifiedAchievement alllevels { get; } = new UnifiedAchievement("alllevels");
-		public static UnifiedAchievement tutorial { get; } = new UnifiedAchievement("tutorial");
-		public static UnifiedAchievement denial { get; } = new UnifiedAchievement("denial");
-		public static UnifiedAchievement anger { get; } = new UnifiedAchievement("anger");
-		public static UnifiedAchievement bargaining { get; } = new UnifiedAchievement("bargaining");
-		public static UnifiedAchievement depression { get; } = new UnifiedAchievement("depression");
-		public static UnifiedAchievement acceptance { get; } = new UnifiedAchievement("acceptance");
-		public static UnifiedAchievement yodo { get; } = new UnifiedAchievement("yodo");
-		public static UnifiedAchievement fragments { get; } = new UnifiedAchievement("fragments");
-		public static UnifiedAchievement memories { get; } = new UnifiedAchievement("memories");
-		public static UnifiedAchievement defygravity { get; } = new UnifiedAchievement("defygravity");
-		public static UnifiedAchievement thanks { get; } = new UnifiedAchievement("thanks");
-		public static UnifiedAchievement dontaccept { get; } = new UnifiedAchievement("dontaccept");
-		public static UnifiedAchievement fate { get; } = new UnifiedAchievement("fate");
-		public static UnifiedAchievement shortcut { get; } = new UnifiedAchievement("shortcut");
-		public static UnifiedAchievement hope { get; } = new UnifiedAchievement("hope");
+		private static readonly UnifiedAchievement s_alllevels = new UnifiedAchievement("alllevels");
+		private static readonly UnifiedAchievement s_tutorial = new UnifiedAchievement("tutorial");
+		private static readonly UnifiedAchievement s_denial = new UnifiedAchievement("denial");
+		private static readonly UnifiedAchievement s_anger = new UnifiedAchievement("anger");
+		private static readonly UnifiedAchievement s_bargaining = new UnifiedAchievement("bargaining");
+		private static readonly UnifiedAchievement s_depression = new UnifiedAchievement("depression");
+		private static readonly UnifiedAchievement s_acceptance = new UnifiedAchievement("acceptance");
+		private static readonly UnifiedAchievement s_yodo = new UnifiedAchievement("yodo");
+		private static readonly UnifiedAchievement s_fragments = new UnifiedAchievement("fragments");
+		private static readonly UnifiedAchievement s_memories = new UnifiedAchievement("memories");
+		private static readonly UnifiedAchievement s_defygravity = new UnifiedAchievement("defygravity");
+		private static readonly UnifiedAchievement s_thanks = new UnifiedAchievement("thanks");
+		private static readonly UnifiedAchievement s_dontaccept = new UnifiedAchievement("dontaccept");
+		private static readonly UnifiedAchievement s_fate = new UnifiedAchievement("fate");
+		private static readonly UnifiedAchievement s_shortcut = new UnifiedAchievement("shortcut");
+		private static readonly UnifiedAchievement s_hope = new UnifiedAchievement("hope");
+
+		public static UnifiedAchievement alllevels
+		{
+			get { return s_alllevels; }
+		}
+
+		public static UnifiedAchievement tutorial
+		{
+			get { return s_tutorial; }
+		}
+
+		public static UnifiedAchievement denial
+		{
+			get { return s_denial; }
+		}
+
+		public static UnifiedAchievement anger
+		{
+			get { return s_anger; }
+		}
+
+		public static UnifiedAchievement bargaining
+		{
+			get { return s_bargaining; }
+		}
+
+		public static UnifiedAchievement depression
+		{
+			get { return s_depression; }
+		}
+
+		public static UnifiedAchievement acceptance
+		{
+			get { return s_acceptance; }
+		}
+
+		public static UnifiedAchievement yodo
+		{
+			get { return s_yodo; }
+		}
+
+		public static UnifiedAchievement fragments
+		{
+			get { return s_fragments; }
+		}
+
+		public static UnifiedAchievement memories
+		{
+			get { return s_memories; }
+		}
+
+		public static UnifiedAchievement defygravity
+		{
+			get { return s_defygravity; }
+		}
+
+		public static UnifiedAchievement thanks
+		{
+			get { return s_thanks; }
+		}
+
+		public static UnifiedAchievement dontaccept
+		{
+			get { return s_dontaccept; }
+		}
+
+		public static UnifiedAchievement fate
+		{
+			get { return s_fate; }
+		}
+
+		public static UnifiedAchievement shortcut
+		{
+			get { return s_shortcut; }
+		}
+
+		public static UnifiedAchievement hope
+		{
+			get { return s_hope; }
+		}
 	}
 }
