@@ -59,8 +59,16 @@ public class EffectTests : GameTest
 		Watcher watcher = Effect<Watcher>(Inactive("Watcher"), w => { });
 		GameObject image = MindImage(tigger, faster, particles, watcher);
 		image.transform.position = new Vector3(5, 1.5f, 0);
-		MeshRenderer picture = image.AddComponent<MeshRenderer>();
-		MindImageReceiver receiver = image.AddComponent<MindImageReceiver>();
+		// The picture is a second target in the same place with only a receiver, which has no OnMindStay.
+		GameObject pictureTarget = AudioTests.Box("Picture", 5, 1.5f, 1, 3);
+		pictureTarget.GetComponent<BoxCollider2D>().isTrigger = true;
+		pictureTarget.AddComponent<MindImageTarget>();
+		MeshRenderer picture = pictureTarget.AddComponent<MeshRenderer>();
+		MindImageReceiver receiver = pictureTarget.AddComponent<MindImageReceiver>();
+		pictureTarget.SetActive(true);
+		System.IO.TextWriter stderr = System.Console.Error;
+		System.IO.StringWriter errors = new System.IO.StringWriter();
+		System.Console.SetError(errors);
 		Frames(1);
 		Assert.Equal(new[] { false, false, false }, new[] { picture.enabled, glowRenderer.enabled, dust.emission.enabled });
 		Input.SetAxis("LeftRight", 1);
@@ -78,8 +86,10 @@ public class EffectTests : GameTest
 		receiver.shouldDisable = true;
 		Input.SetAxis("LeftRight", -1);
 		Frames(120);
+		System.Console.SetError(stderr);
 		Assert.Equal(new[] { 2, 2 }, new[] { watcher.enters, watcher.exits });
 		Assert.False(picture.enabled);
+		Assert.Equal("", errors.ToString());
 	}
 
 	[Fact]

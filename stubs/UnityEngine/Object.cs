@@ -204,6 +204,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
 	}
 
 	public class Behaviour : Component
