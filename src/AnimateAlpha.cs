@@ -31,9 +31,9 @@ public class AnimateAlpha : MindImageEffect
 		void Update()
 		{
 				if (enter)
-						value = curve.Evaluate(timer);
+						value = curve.Evaluate(timer * duration);
 				else
-						value = 1 - curve.Evaluate(timer);
+						value = 1 - curve.Evaluate(timer * duration);
 
 				foreach (MeshRenderer o in objects)
 				{

@@ -71,7 +71,7 @@ public class AreaSound : MonoBehaviour {
 
 						// This rate covers the whole span between the two cutoffs in half a
 						// second.
-						float speed = (originalCutoff - lowpassCutoff) / 0.5f;
+						float speed = Mathf.Abs(originalCutoff - lowpassCutoff) / 0.5f;
 
 						lp = Mathf.MoveTowards(lp, targettLp, speed * Time.deltaTime);
 						lowpassFilter.cutoffFrequency = lp;

@@ -25,7 +25,7 @@ public class ChangePlayerGFX : MonoBehaviour {
 		}
 
 		// A player spawned right of the zone flips which side gives the new look.
-		if(player.transform.position.x > transform.position.x){
+		if(player != null && player.transform.position.x > transform.position.x){
 			inverseChange = true;
 		}
 	}
@@ -70,9 +70,9 @@ public class ChangePlayerGFX : MonoBehaviour {
 
 		player.ChangeRunAnimSpeed(speed);
 
-		// Walk is only ever set to true here, never cleared.
-		if(walk){
-			player.GetComponentInChildren<Animator>().SetBool("Walk", true);
+		// Walk is set on, or cleared again when the player did not walk before the zone.
+		if(walk || !oldWalk){
+			player.GetComponentInChildren<Animator>().SetBool("Walk", walk);
 		}
 	}
 }

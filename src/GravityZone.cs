@@ -159,8 +159,8 @@ public class GravityZone : GravityController, ITriggerable, IResettable
         writer.Write(this.isActive);
         writer.Write(this.isTriggered);
 
-        // The count includes null entries that the loop skips, so the reader can expect more
-        // references than were written.
+        // Destroyed objects are dropped first, so the count matches the references written.
+        enteredObjects.RemoveWhere(phys => { return phys == false; });
         writer.Write(this.enteredObjects.Count);
         foreach (PhysicsSimulatedObject phys in this.enteredObjects)
         {

@@ -72,8 +72,9 @@ public class PlayAudioOnTrigger : PlayOnTrigger
     protected override void OnStay(Collider2D other)
     {
         if (onStay == null) return;
-        // Runs every physics step while inside; Play restarts the clip each time it is called.
-        onStay.Play();
+        // Runs every physics step while inside; the clip is started only when it is not playing.
+        if (!onStay.isPlaying)
+            onStay.Play();
     }
 
     protected override void OnExit(Collider2D other)

@@ -81,9 +81,7 @@ public class PlaySpriteAnimationByDistance : MonoBehaviour
 		// Scrubbing stops if something else has changed the clip while the player is inside.
 		if (player != null && spriteAnimation.GetAnimation() == animationName)
 		{
-			// Uses localPosition but compares it with world-space bounds; the two only agree when
-			// the player has no offset parent.
-			posX = player.transform.localPosition.x;
+			posX = player.transform.position.x;
 
 			// In pingPong mode, the frame rises from the left edge to the centre and falls back on
 			// the right half.

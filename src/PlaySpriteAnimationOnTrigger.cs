@@ -74,13 +74,13 @@ public class PlaySpriteAnimationOnTrigger : PlayOnTrigger
     }
 
     /// <summary>
-    /// In edit mode, the list is rebuilt whenever its length no longer matches the cached count.
+    /// In edit mode, the list is rebuilt whenever the clip count no longer matches the cached count.
     /// </summary>
     void Update()
     {
         if (Application.isPlaying == false)
         {
-            if (animations != null && animationsCount != animations.Length)
+            if (tiledTextureScript != null && animationsCount != tiledTextureScript.spriteAnimations.Count)
                 ConvertAnimations();
         }
     }

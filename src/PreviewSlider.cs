@@ -9,7 +9,7 @@ public class PreviewSlider : MonoBehaviour
     public AnimationCurve curve;
 
     public int counter;
-    private int _counter;
+    private float _counter;
 
     private float timer;
     private bool animating;
@@ -52,7 +52,7 @@ public class PreviewSlider : MonoBehaviour
                     {
                         if (i != counter)
                         {
-                            _counter = counter;
+                            _counter = animating ? -rTrans.anchoredPosition.x / rTrans.rect.width : counter;
                             counter = i;
                             animating = true;
                             startTime = Time.time;
@@ -76,7 +76,7 @@ public class PreviewSlider : MonoBehaviour
 
         if (animating)
         {
-            int sc = 0;
+            float sc = 0;
             if (counter > _counter)
             {
                 // sc is the signed number of pages to move, negative when moving right. For

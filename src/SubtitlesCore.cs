@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 public class SubtitlesCore : MonoBehaviour
@@ -94,10 +95,12 @@ public class SubtitlesCore : MonoBehaviour
 			{
 				string[] markerTime = inMarkerSentences[i].Split(markerSplit, StringSplitOptions.None); 
 
+				// Marker times are written with a '.', whatever the player's culture; a time that does not
+				// parse is NaN.
 				float start;
-				float.TryParse(markerTime[0], out start);
+				if (!float.TryParse(markerTime[0], NumberStyles.Float, CultureInfo.InvariantCulture, out start)) start = float.NaN;
 				float end;
-				float.TryParse(markerTime[1], out end);
+				if (!float.TryParse(markerTime[1], NumberStyles.Float, CultureInfo.InvariantCulture, out end)) end = float.NaN;
 
 				if (float.IsNaN(start) || float.IsNaN(end))
 				{
@@ -224,7 +227,7 @@ public class SubtitlesCore : MonoBehaviour
 		instance.targetTime = instance.subtitleData.marker[0].start; //set the starting values
 		instance.endTime = instance.subtitleData.marker[0].end;
 
-		// Handlers are added, not replaced, and Reset does not remove them.
+		// Reset has removed the handler of the subtitle before.
 		instance.onSubtitleUpdate += inOnSubtitleUpdate;
 	}
 
@@ -238,6 +241,7 @@ public class SubtitlesCore : MonoBehaviour
 	private void Reset()
 	{
 		subtitleData = null;
+		onSubtitleUpdate = null;
 		subtitleTextObject.text = string.Empty;
 		currentIndex = 0;
 		timer = 0f;

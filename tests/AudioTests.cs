@@ -246,8 +246,10 @@ public class AudioTests : GameTest
 		PlayAudioOnTrigger play = go.AddComponent<PlayAudioOnTrigger>();
 		play.triggerObject = target.transform;
 		play.onEnter = Sound("Enter").GetComponent<AudioSource>();
+		play.onStay = Sound("Stay").GetComponent<AudioSource>();
 		play.onExit = Sound("Exit").GetComponent<AudioSource>();
 		play.onEnter.gameObject.SetActive(true);
+		play.onStay.gameObject.SetActive(true);
 		play.onExit.gameObject.SetActive(true);
 		play.playOnExitAtStart = true;
 		go.SetActive(true);
@@ -256,6 +258,8 @@ public class AudioTests : GameTest
 		MoveTo(target.transform, Vector3.zero, 1);
 		Assert.Equal(new[] { true, false }, new[] { play.onEnter.isPlaying, play.onExit.isPlaying });
 		Assert.Equal(0.5f, play.onEnter.volume);
+		Frames(5);
+		Assert.InRange(play.onStay.time, 0.07f, 0.09f);
 		MoveTo(target.transform, away, 1);
 		Assert.Equal(new[] { false, true }, new[] { play.onEnter.isPlaying, play.onExit.isPlaying });
 	}

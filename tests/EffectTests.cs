@@ -96,7 +96,8 @@ public class EffectTests : GameTest
 	public void AlphaFollowsItsCurveInAndBackOut()
 	{
 		MeshRenderer mesh = new GameObject("Mesh").AddComponent<MeshRenderer>();
-		AnimateAlpha alpha = Effect<AnimateAlpha>(Inactive("Alpha"), a => { a.curve = AnimationCurve.Linear(0, 0, 1, 1); a.objects = new[] { mesh }; });
+		// The curve lasts two seconds and is full after one.
+		AnimateAlpha alpha = Effect<AnimateAlpha>(Inactive("Alpha"), a => { a.curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1), new Keyframe(2, 1)); a.objects = new[] { mesh }; });
 		GameObject image = MindImage(alpha);
 		Seen(image, true);
 		Frames(26);

@@ -326,6 +326,11 @@ public class LevelSelectTests : GameTest
 		Frames(5);
 		Assert.InRange(slide.anchoredPosition.x, -150f, -50f);
 		Assert.Equal(0.5f, scroll.horizontalNormalizedPosition);
+		// Another button mid-slide: the slide turns from where it is.
+		GameObject.Find("Preview/Button0").GetComponent<Button>().Select();
+		Frames(1);
+		Assert.InRange(slide.anchoredPosition.x, -150f, -50f);
+		GameObject.Find("Preview/Button2").GetComponent<Button>().Select();
 		Frames(30);
 		Assert.Equal(-200f, slide.anchoredPosition.x, 3);
 		GameObject.Find("Preview/Button1").GetComponent<Button>().Select();

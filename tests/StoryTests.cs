@@ -106,6 +106,24 @@ public class StoryTests : GameTest
 		Assert.Equal(7f, player.runSpeed);
 	}
 
+	// A zone that only makes the player walk clears the walk again on the way back.
+	[Fact]
+	public void ChangePlayerGFXRestoresNotWalkingOnTheWayBack()
+	{
+		Ground();
+		ChangePlayerGFX zone = Zone<ChangePlayerGFX>(5f, 4f);
+		zone.changeTo = StoryPlayerGFX.GFXID.Default;
+		zone.walk = true;
+		StoryPlayer player = Player(0f);
+		EngineLoop.RunFrame();
+		WalkTo(player, 8f);
+		EngineLoop.RunFrame();
+		Assert.True(player.GetAnimator().GetBool("Walk"));
+		WalkTo(player, 4.5f);
+		EngineLoop.RunFrame();
+		Assert.False(player.GetAnimator().GetBool("Walk"));
+	}
+
 	[Fact]
 	public void ChangePlayerSpeedSetsRunSpeedOnEntry()
 	{

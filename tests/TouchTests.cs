@@ -166,6 +166,12 @@ public class TouchTests : GameTest
 	}
 
 	[Fact]
+	public void ASlowSwipeThatTurnsBackEndsOnce()
+	{
+		Assert.Equal(new[] { "start", "swiping", "end" }, Swipe(Vector2.right, 0, 2, 1).messages);
+	}
+
+	[Fact]
 	public void ActionButtonClickIsReadOnceAndLeavesThroughItsExitGate()
 	{
 		new GameObject("StoryManager").AddComponent<StoryManager>().isLoadingRoom = true;

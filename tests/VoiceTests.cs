@@ -92,10 +92,13 @@ public class VoiceTests : GameTest
 		}
 	}
 
+	// The player's culture writes numbers with a comma; the markers are read as written.
 	[Fact]
 	public void VoiceAndSubtitlesFollowTheActiveLanguage()
 	{
 		SubtitlesCore.showSubtitles = true;
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		try
 		{
 			AudioSource voice = WalkIntoVoice("de");
@@ -105,8 +108,15 @@ public class VoiceTests : GameTest
 		}
 		finally
 		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
 			LanguageSystem.Instance.ChangeLanguage("en");
 		}
+	}
+
+	[Fact]
+	public void AMarkerTimeThatIsNotANumberGivesNoSubtitles()
+	{
+		Assert.Empty(new SubtitlesCore.SubtitleData("One. Two.", "0.5-1.5\n2-x").marker);
 	}
 
 	[Theory]

@@ -119,12 +119,12 @@ namespace SwipeGesture
                                 SwipeEnd(swipe.startPos, curPos, swipe.timeStartSwipe, swipe.index);
                             }
  
-                            if(Mathf.Abs(Vector2.Angle(swipe.initVector, direction)) > maxDirectionChange){
+                            else if(Mathf.Abs(Vector2.Angle(swipe.initVector, direction)) > maxDirectionChange){
                                 swipe.swipeState = SwipeState.None;
                                 SwipeEnd(swipe.startPos, curPos, swipe.timeStartSwipe, swipe.index);
                             }
  
-                            if (Mathf.Abs((curPos - swipe.startPos).magnitude/(Time.realtimeSinceStartup - swipe.timeStartSwipe)) < minSpeed){
+                            else if (Mathf.Abs((curPos - swipe.startPos).magnitude/(Time.realtimeSinceStartup - swipe.timeStartSwipe)) < minSpeed){
                                 swipe.swipeState = SwipeState.None;
                                 SwipeEnd(swipe.startPos, curPos, swipe.timeStartSwipe, swipe.index);
                             }
