@@ -67,13 +67,13 @@ public class AreaSound : MonoBehaviour {
 						float lp = lowpassFilter.cutoffFrequency;
 						// The cutoff moves to lowpassCutoff only while the target is inside the
 						// box.
-						float targettLp = distance < Mathf.Epsilon ? lowpassCutoff : originalCutoff;
+						float targetLp = distance < Mathf.Epsilon ? lowpassCutoff : originalCutoff;
 
 						// This rate covers the whole span between the two cutoffs in half a
 						// second.
 						float speed = Mathf.Abs(originalCutoff - lowpassCutoff) / 0.5f;
 
-						lp = Mathf.MoveTowards(lp, targettLp, speed * Time.deltaTime);
+						lp = Mathf.MoveTowards(lp, targetLp, speed * Time.deltaTime);
 						lowpassFilter.cutoffFrequency = lp;
 				}
 		}

@@ -7,7 +7,7 @@ public class DebugBuildInfo : MonoBehaviour
     private static DebugBuildInfo instance;
     private static string resource = "DebugInfo/ui_debugInfo";
 
-    public static void Inititalize()
+    public static void Initialize()
     {
         if (instance == null)
         {

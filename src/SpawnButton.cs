@@ -30,8 +30,8 @@ public class SpawnButton : MonoBehaviour {
 
             GameObject button = Instantiate(prefab);
             button.transform.SetParent(scrollView.transform,false);
-            Text text2 = button.transform.GetChild(0).GetComponent<Text>();
-            text2.text = c.displayName;
+            Text headerText = button.transform.GetChild(0).GetComponent<Text>();
+            headerText.text = c.displayName;
 
             button.transform.localPosition = new Vector3(pos.x, pos.y, 0f);
 

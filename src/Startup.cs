@@ -66,7 +66,7 @@ public class Startup : MonoBehaviour
 
 		// Development builds show the scene name.
 		if (Debug.isDebugBuild)
-			DebugBuildInfo.Inititalize();
+			DebugBuildInfo.Initialize();
 
 		if (Input.touchSupported)
 			CreateTouchControls();

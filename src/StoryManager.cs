@@ -13,8 +13,8 @@ public class StoryManager : MonoBehaviour {
 		}
 	}
 
-	private void OnApplicationFocus (bool pauseStatus){
-		if(!pauseStatus){
+	private void OnApplicationFocus (bool focusStatus){
+		if(!focusStatus){
 			Startup.SetMouseCursor(false);
 		}
 	}

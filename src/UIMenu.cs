@@ -139,19 +139,19 @@ public class UIMenu : MonoBehaviour
 						listenFirstTimePressedAction = false;
 
 						//special action. USER INPUT must exist before sound can be played.
-						var comp = transform.GetChild(activeState).GetComponentsInChildren<MenuManagerItem>();
-						if (comp.Length > 0)
+						var items = transform.GetChild(activeState).GetComponentsInChildren<MenuManagerItem>();
+						if (items.Length > 0)
 						{
-							var comp2 = comp[0].transform.GetComponentInChildren<UnityEngine.UI.Button>();
-							if (comp2 == null)
+							var button = items[0].transform.GetComponentInChildren<UnityEngine.UI.Button>();
+							if (button == null)
 							{
-								comp2 = comp[0].transform.GetComponent<UnityEngine.UI.Button>();
+								button = items[0].transform.GetComponent<UnityEngine.UI.Button>();
 							}
 
-							if (comp2 != null)
+							if (button != null)
 							{
 								menuAudio.PlaySubmit();
-								comp2.onClick.Invoke();
+								button.onClick.Invoke();
 							}
 						}
 					}

@@ -14,22 +14,22 @@ namespace SteamHelper {
             string longerKey;
 
             if(fakeS.Length < key.Length) {
-                shorterKey = key;
-                longerKey = fakeS;
-            } else {
                 shorterKey = fakeS;
                 longerKey = key;
+            } else {
+                shorterKey = key;
+                longerKey = fakeS;
             }
 
             var adjustedKey = string.Empty;
             var keyIndex = 0;            
             
-            foreach(var i in longerKey) {
-                adjustedKey += i + string.Empty + shorterKey[keyIndex];
+            foreach(var i in shorterKey) {
+                adjustedKey += i + string.Empty + longerKey[keyIndex];
                 keyIndex += 1;
             }
 
-            adjustedKey += shorterKey.Substring(keyIndex, shorterKey.Length - keyIndex);
+            adjustedKey += longerKey.Substring(keyIndex, longerKey.Length - keyIndex);
             return adjustedKey;
         }
         
