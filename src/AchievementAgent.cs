@@ -168,10 +168,10 @@ public class CloudOnceAgent : AchievementAgent
         pushRequestPending = true;
         // The save waits until the cooldown ends and at least 0.5 seconds, measured in unscaled
         // time so pausing does not delay it.
-        double secondsToNextPush = Mathf.Max( nextAllowedPushTime - Time.unscaledTime, 0.5f );
+        float secondsToNextPush = Mathf.Max( nextAllowedPushTime - Time.unscaledTime, 0.5f );
 
         EventSystemInstance.instance.StartCoroutine(
-            Utilities.RealTimeInvoke( CloudPush, (float) secondsToNextPush ) );
+            Utilities.RealTimeInvoke( CloudPush, secondsToNextPush ) );
     }
 
     private void CloudPush()

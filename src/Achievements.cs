@@ -21,8 +21,7 @@ public class AchievementDeathless : MonoBehaviour
             Debug.Log(Startup.m_cloudProvider);
 		    Debug.Log(StorageInspector.repository.GetString("HasDied", "false"));
 		    // Deathless is granted only when no death has been recorded under the HasDied key.
-		    string text = StorageInspector.repository.GetString("HasDied", "false");
-            if (text == "false")
+            if (StorageInspector.repository.GetString("HasDied", "false") == "false")
             {
                 InBetween.Achievements.A07_Deathless.Unlock();
             }

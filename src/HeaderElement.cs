@@ -54,10 +54,9 @@ public class HeaderElement : MonoBehaviour
             // currentKey is stored whole so OnChange can look it up again. A missing key leaves
             // the old text shown.
             currentKey = keyPrefix + keyFragment.ToLower();
-            if (SmartLocalization.LanguageSystem.Instance.languageValues.ContainsKey(currentKey))
+            if (LanguageSystem.Instance.languageValues.ContainsKey(currentKey))
             {
-                string text = SmartLocalization.LanguageSystem.Instance.languageValues[currentKey];
-                textUIObject.text = text.ToUpper();
+                textUIObject.text = LanguageSystem.Instance.languageValues[currentKey].ToUpper();
             }
         }
         else
@@ -73,7 +72,7 @@ public class HeaderElement : MonoBehaviour
             return;
         }
         // Subscribes only in localized mode. OnDisable unsubscribes under the same check.
-        SmartLocalization.LanguageSystem.Instance.OnChange += new SmartLocalization.LanguageSystem.ChangeEventHandler(OnChange);
+        LanguageSystem.Instance.OnChange += OnChange;
     }
 
     void OnDisable()
@@ -83,10 +82,10 @@ public class HeaderElement : MonoBehaviour
             return;
         }
         // The language system may already be destroyed during shutdown.
-        if (SmartLocalization.LanguageSystem.Instance == null)
+        if (LanguageSystem.Instance == null)
         {
             return;
         }
-        SmartLocalization.LanguageSystem.Instance.OnChange -= new SmartLocalization.LanguageSystem.ChangeEventHandler(OnChange);
+        LanguageSystem.Instance.OnChange -= OnChange;
     }
 }

@@ -19,7 +19,7 @@ public class LandedParticles : PlayerEffect {
 		
 		
 				// A second system turned 180 degrees about Y, so the dust is thrown both ways.
-				GameObject copy = (GameObject)Object.Instantiate(pLand.gameObject);
+				GameObject copy = Object.Instantiate(pLand.gameObject);
 				
 				copy.transform.parent = pLand.transform.parent;
 				copy.transform.localPosition = pLand.transform.localPosition;

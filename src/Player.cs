@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 
 using UnityEngine;
@@ -49,7 +48,7 @@ public class Player : PhysicsSimulatedObject
 	protected bool grounded;
 	protected float fallAnimationCounter;
 	protected float pushAnimationCounter;
-	protected Boolean platformFlag;
+	protected bool platformFlag;
 	protected float headHitCounter;
 
 	protected int angle;
@@ -82,7 +81,7 @@ public class Player : PhysicsSimulatedObject
 	{
 		base.Awake();
 
-		GameObject vis = (GameObject) Instantiate(visualsPrefab.gameObject, transform.position, Quaternion.identity);
+		GameObject vis = Instantiate(visualsPrefab.gameObject, transform.position, Quaternion.identity);
 		vis.transform.parent = transform;
 		vis.transform.localPosition = new Vector3( -.08f, -1.5f, 0);
 		vis.transform.localRotation = Quaternion.Euler(Vector3.zero);

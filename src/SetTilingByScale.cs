@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SetTilingByScale : MonoBehaviour {
 
-    public Vector2 scale = (Vector2)Vector3.one; 
+    public Vector2 scale = Vector2.one; 
     public Vector2 textureRatio = new Vector2(1,1);
     public MeshRenderer meshRenderer;
     public string textureName = "_MainTex";

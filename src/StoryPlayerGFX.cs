@@ -54,13 +54,13 @@ public class StoryPlayerGFX : MonoBehaviour {
 	/// </summary>
 	private void PrepareGFXObjects (Transform inParent) {
 		// Old
-		gfxObjects.Add(startAs, (GameObject)Instantiate(GetPlayerGFX(startAs).puppet));
+		gfxObjects.Add(startAs, Instantiate(GetPlayerGFX(startAs).puppet));
 		gfxObjects[startAs].SetActive(false);
 
 		// New
 		foreach(ChangePlayerGFX go in FindObjectsOfType<ChangePlayerGFX>()){
 			if(!gfxObjects.ContainsKey(go.changeTo)){
-				gfxObjects.Add(go.changeTo, (GameObject)Instantiate(GetPlayerGFX(go.changeTo).puppet));
+				gfxObjects.Add(go.changeTo, Instantiate(GetPlayerGFX(go.changeTo).puppet));
 				gfxObjects[go.changeTo].transform.parent = inParent;
 				gfxObjects[go.changeTo].transform.localPosition = Vector3.zero;
 				gfxObjects[go.changeTo].SetActive(false);
@@ -77,7 +77,7 @@ public class StoryPlayerGFX : MonoBehaviour {
 			return;
 		}
 
-		gfxObjects.Add(id, (GameObject)Instantiate(GetPlayerGFX(id).puppet));
+		gfxObjects.Add(id, Instantiate(GetPlayerGFX(id).puppet));
 		gfxObjects[id].transform.parent = transform;
 		gfxObjects[id].transform.localPosition = Vector3.zero;
 		gfxObjects[id].SetActive(false);

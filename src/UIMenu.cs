@@ -59,7 +59,7 @@ public class UIMenu : MonoBehaviour
 
 	public void SetState(int index)
 	{
-		activeState = (int)index;
+		activeState = index;
 	}
 
 	/// <summary>
