@@ -1,11 +1,10 @@
 public static class GlobalEnums
 {
-	// Indexed by (int)axis; x is the same axis as Horizontal.
+	// Indexed by (int)axis.
 	public enum Axis
 	{
 		Horizontal = 0,
-		Vertical = 1,
-		x = Horizontal
+		Vertical = 1
 	}
 
 	// Used as a multiplier on the level gravity per axis.

@@ -89,8 +89,8 @@ public class UIMenu : MonoBehaviour
 		{
 			transform.GetChild(i).gameObject.SetActive(false);
 		}
-		activeState = 0;
-		_activeState = 0;
+		activeState = (int)States.Main;
+		_activeState = (int)States.Main;
 		inactive = true;
 	}
 
@@ -126,7 +126,7 @@ public class UIMenu : MonoBehaviour
 			if (listenFirstTimePressedAction)
 			{
 				//only play when on MAIN menu!
-				if (activeState == 0)
+				if (activeState == (int)States.Main)
 				{
 
 					// Vertical movement counts as the first input but triggers nothing.
@@ -163,7 +163,7 @@ public class UIMenu : MonoBehaviour
 			}
 
 			//special case, only in main
-			if (activeState == 0 && InBetweenInputModule.GetButtonsDown(InBetweenInputModule.hAxes) && InBetweenInputModule.GetAxesRaw(InBetweenInputModule.hAxes) < 0)
+			if (activeState == (int)States.Main && InBetweenInputModule.GetButtonsDown(InBetweenInputModule.hAxes) && InBetweenInputModule.GetAxesRaw(InBetweenInputModule.hAxes) < 0)
 			{
 				GoToMenu.Reactivate(true);
 			}
@@ -176,9 +176,9 @@ public class UIMenu : MonoBehaviour
 					menuAudio.PlayBack();
 				}
 				// Back from any sub-panel returns to Main; back from Main leaves the menu.
-				if (activeState > 0)
+				if (activeState > (int)States.Main)
 				{
-					activeState = 0;
+					activeState = (int)States.Main;
 				}
 				else
 				{
@@ -196,8 +196,8 @@ public class UIMenu : MonoBehaviour
 				{
 					transform.GetChild(i).gameObject.SetActive(false);
 				}
-				activeState = 0;
-				_activeState = 0;
+				activeState = (int)States.Main;
+				_activeState = (int)States.Main;
 				inactive = true;
 			}
 		}

@@ -12,8 +12,8 @@ public class UITriggerCloseMenu : MonoBehaviour {
   
         btn.onClick.AddListener (() => {
             if(delayedTime < Time.unscaledTime) {
-                if(GoToMenu.IsInMenuMode() && UIMenu.activeState > 0) {
-                    UIMenu.activeState = 0;
+                if(GoToMenu.IsInMenuMode() && UIMenu.activeState > (int)UIMenu.States.Main) {
+                    UIMenu.activeState = (int)UIMenu.States.Main;
                 } else {
                     ContinueFromMenu.Continue();
                 }

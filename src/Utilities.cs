@@ -18,7 +18,7 @@ public static class Utilities
 		joint.connectedAnchor = new Vector2(obj.transform.position.x, obj.transform.position.y);
 		// The angle is corrected by the object's own rotation so that the axis holds in world
 		// space.
-		joint.angle = (availableAxis == GlobalEnums.Axis.x ? 0 : 90) - obj.transform.eulerAngles.z;
+		joint.angle = (availableAxis == GlobalEnums.Axis.Horizontal ? 0 : 90) - obj.transform.eulerAngles.z;
 		joint.anchor = new Vector2(0.0f, 0.0f);
 		joint.enabled = true;
 		joint.enableCollision = true;
