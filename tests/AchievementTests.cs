@@ -82,7 +82,7 @@ public abstract class AchievementTest : StorageTest
 
 public class AchievementJobTests : AchievementTest
 {
-	// Job 9 from its start: Startup on a phone binds the agent; a player who meets a golden spirit checks its item on
+	// From the start: Startup on a phone binds the agent; a player who meets a golden spirit checks its item on
 	// "hope", hears it and hides it, and the cloud gets the checklist no sooner than 0.5 s later.
 	[Fact]
 	public void GoldenSpiritCaughtInALevelReachesTheCloud()

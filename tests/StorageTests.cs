@@ -60,7 +60,7 @@ public abstract class StorageTest : GameTest, IDisposable
 
 public class StorageJobTests : StorageTest
 {
-	// Job 10 from its start: on a computer signed in to Steam the game saves to one encrypted remote file named after
+	// From the start: on a computer signed in to Steam the game saves to one encrypted remote file named after
 	// the encryption key, clears other remote files, and the next run loads the progress it saved.
 	[Fact]
 	public void SteamPlayerSavesToOneEncryptedRemoteFileThatTheNextRunReads()

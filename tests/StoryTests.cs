@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 7: story levels. A story scene here: a ground, zones, and a StoryPlayer with its looks (puppets).
+// Story levels. A story scene here: a ground, zones, and a StoryPlayer with its looks (puppets).
 public class StoryTests : GameTest
 {
 	static StoryPlayerGFX.GFXID[] looks = { StoryPlayerGFX.GFXID.Default, StoryPlayerGFX.GFXID.Anger };

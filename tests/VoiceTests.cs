@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 8: voice-over, subtitles, localized headers and the debug helpers. The data ships for L_denial_story_00
+// Voice-over, subtitles, localized headers and the debug helpers. The data ships for L_denial_story_00
 // (voice 0: three sentences, the second split in two; en and de) and L_denial_01 (start and death voices).
 public class VoiceTests : GameTest
 {
