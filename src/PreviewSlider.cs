@@ -76,16 +76,15 @@ public class PreviewSlider : MonoBehaviour
 
         if (animating)
         {
-            float sc = 0;
+            float pagesToMove = 0;
             if (counter > _counter)
             {
-                // sc is the signed number of pages to move, negative when moving right. For
-                // example, 1 to 3 gives -2 widths.
-                sc = -(counter - _counter);
+                // Negative when moving right. For example, 1 to 3 gives -2 widths.
+                pagesToMove = -(counter - _counter);
             }
             else if (counter < _counter)
             {
-                sc = _counter - counter;
+                pagesToMove = _counter - counter;
             }
 
             // The slide lasts as long as the curve's last key. Start and timer are reset whenever
@@ -93,7 +92,7 @@ public class PreviewSlider : MonoBehaviour
             if ((Time.time - startTime) < curve.keys[curve.keys.Length - 1].time)
             {
                 Vector2 aPos = rTrans.anchoredPosition;
-                aPos.x = (-_counter * rTrans.rect.width) + (curve.Evaluate(timer) * (sc * rTrans.rect.width));
+                aPos.x = (-_counter * rTrans.rect.width) + (curve.Evaluate(timer) * (pagesToMove * rTrans.rect.width));
                 rTrans.anchoredPosition = aPos;
                 timer += Time.deltaTime;
             }
